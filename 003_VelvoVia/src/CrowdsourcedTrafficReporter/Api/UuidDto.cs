@@ -1,0 +1,11 @@
+using Newtonsoft.Json;
+
+namespace VelvoVia.Api
+{
+	public class UuidDto
+	{
+		[JsonProperty("uuid")]
+		public string Id { get; set; }
+
+	}
+}

@@ -1,0 +1,9 @@
+namespace VelvoVia
+{
+    public interface ILocalStorageProvider
+    {
+        string DocumentsFolderPath { get;}
+
+        void RefreshStorageIfNeeded(string filePath);
+    }
+}

@@ -1,0 +1,7 @@
+namespace VelvoVia
+{
+    public interface ILocale
+    {
+        string GetCurrent();
+    }
+}

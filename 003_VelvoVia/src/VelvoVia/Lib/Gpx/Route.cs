@@ -1,0 +1,72 @@
+namespace Gpx
+{
+	using System.Collections.Generic;
+	using System.Linq;
+
+	using System.Xml.Linq;
+
+	public class Route<TExtension, TRoutePointExtension> : ComplexElement where TExtension : Extension<TExtension>
+	                                                 where TRoutePointExtension : Extension<TRoutePointExtension>
+	{
+		public string Name { get; set; }
+
+		public string Comment { get; set; }
+
+		public string Description { get; set; }
+
+		public string Source { get; set; }
+
+		public IEnumerable<Link> Links { get; set; }
+
+		public uint? Number { get; set; }
+
+		public string Type { get; set; }
+
+		public TExtension Extensions { get; set; }
+
+		public IEnumerable<WayPoint<TRoutePointExtension>> RoutePoints { get; set; }
+
+		public static explicit operator Route<TExtension, TRoutePointExtension>(XElement element)
+		{
+            if (element != null)
+            {
+                return new Route<TExtension, TRoutePointExtension>
+                {
+                    Name = (string)element.Element(GpxNs + "name"),
+                    Comment = (string)element.Element(GpxNs + "cmt"),
+                    Description = (string)element.Element(GpxNs + "desc"),
+                    Source = (string)element.Element(GpxNs + "src"),
+                    Links = element.Elements(GpxNs + "link").Select(link => (Link)link),
+                    Number = (uint?)element.Element(GpxNs + "number"),
+                    Type = (string)element.Element(GpxNs + "type"),
+                    Extensions = Extension<TExtension>.FromXElement(element.Element(GpxNs + "extensions")),
+                    RoutePoints = element.Elements(GpxNs + "rtept").Select(rtpt => (WayPoint<TRoutePointExtension>)rtpt)
+                };
+            }
+
+            return null;
+		}
+
+		protected sealed override XElement ToXElement(XName name)
+		{
+		    return
+		        new XElement(
+		            name,
+		            GetXElementOrNull(GpxNs + "name", this.Name),
+		            GetXElementOrNull(GpxNs + "cmt", this.Comment),
+		            GetXElementOrNull(GpxNs + "desc", this.Description),
+		            GetXElementOrNull(GpxNs + "src", this.Source),
+		            this.Links.Select(link => GetXElementOrNull(GpxNs + "link", link)),
+		            GetXElementOrNull(GpxNs + "number", this.Number),
+		            GetXElementOrNull(GpxNs + "type", this.Type),
+		            GetXElementOrNull(GpxNs + "extensions", this.Extensions),
+		            this.RoutePoints.Select(rtpt => GetXElementOrNull(GpxNs + "rtept", rtpt)));
+		}
+
+		public Route()
+		{
+			this.Links = new Link[0];
+			this.RoutePoints = new WayPoint<TRoutePointExtension>[0];
+		}
+	}
+}

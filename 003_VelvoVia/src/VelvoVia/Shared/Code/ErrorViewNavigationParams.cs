@@ -1,0 +1,10 @@
+using VelvoVia;
+
+namespace VelvoVia
+{
+    public class ErrorViewNavigationParams
+    {
+        public AppStartError Error { get; set; }
+        public string AdditionalErrorMessage { get; set; }
+    }
+}

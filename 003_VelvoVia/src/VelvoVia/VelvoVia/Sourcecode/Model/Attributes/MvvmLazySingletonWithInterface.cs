@@ -1,0 +1,15 @@
+using System;
+
+namespace VelvoVia
+{
+    /// <summary>
+    /// Only create instance when some other object needs it
+    /// </summary>
+    [AttributeUsage (AttributeTargets.Class)]
+    public class MvvmLazySingletonWithInterface : Attribute
+    {
+        public MvvmLazySingletonWithInterface ()
+        {
+        }
+    }
+}

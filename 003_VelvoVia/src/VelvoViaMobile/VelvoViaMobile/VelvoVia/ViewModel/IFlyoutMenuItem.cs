@@ -1,0 +1,11 @@
+using System;
+
+namespace VelvoVia.ViewModel
+{
+	public interface IFlyoutMenuItem
+	{
+		void Execute();
+		Type PageType { get; }
+		string Caption { get; set; }
+	}
+}

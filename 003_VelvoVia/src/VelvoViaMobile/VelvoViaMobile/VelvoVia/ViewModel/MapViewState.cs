@@ -1,0 +1,14 @@
+namespace VelvoVia.ViewModel
+{
+	public enum MapViewState
+	{
+		Uninitialized,
+		Normal,
+		SelectIncidentType,
+		SelectIncidentLocation,
+		TripRecording,
+		IncidentDetailsShown,
+		TripDetailsShown,
+		CameraImageShown
+	}
+}

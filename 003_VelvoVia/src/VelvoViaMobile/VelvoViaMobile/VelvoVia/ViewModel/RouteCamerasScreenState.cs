@@ -1,0 +1,12 @@
+namespace VelvoVia.ViewModel
+{
+	public enum RouteCamerasScreenState
+	{
+		Start,
+		AutoCompleteFrom,
+		AutoCompleteTo,
+		CheckingRoute,
+		LocationSelected,
+		NoCameras
+	}
+}

@@ -1,0 +1,85 @@
+using System;
+using System.Collections.Generic;
+using Android.App;
+using Android.Content;
+using Android.Views;
+using Android.Widget;
+using VelvoVia.ViewModel;
+using VelvoVia.Common;
+using System.Collections.Concurrent;
+using Android.Views.Animations;
+using Android.Graphics;
+using System.Linq.Expressions;
+
+
+namespace VelvoVia.Droid
+{
+    class CamerasResultListImageAdapter : BaseAdapter
+    {
+        private readonly Context context;
+        public SmartCollection<TrafficIncident> Collection { get; } = new SmartCollection<TrafficIncident>();
+        private List<CameraImageViewHandler> cameraHandlers = new List<CameraImageViewHandler>();
+
+        public CamerasResultListImageAdapter(Context c, SmartCollection<TrafficIncident> vms)
+        {
+            this.context = c;
+            this.Collection = vms;
+
+        }
+
+        public override int Count
+        {
+            get
+            {
+                return Collection.Count;
+            }
+        }
+
+        public override Java.Lang.Object GetItem(int position)
+        {
+            return null;
+        }
+
+        public override long GetItemId(int position)
+        {
+            return position;
+        }
+
+        public override View GetView(int position, View convertView, ViewGroup parent)
+        {
+            RelativeLayout layout;
+            if (convertView == null)
+            {
+                layout = (context.GetSystemService(Context.LayoutInflaterService) as LayoutInflater)
+                    .Inflate(Resource.Layout.ResultsCamerasListItem, null) as RelativeLayout;
+
+                FillInfo(layout, Collection[position]);
+
+                cameraHandlers.Add(new CameraImageViewHandler(layout, Collection[position].Url, 30));
+            }
+            else
+            {
+                layout = convertView as RelativeLayout;
+                FillInfo(layout, Collection[position]);
+            }
+            return layout;
+        }
+
+        void FillInfo(RelativeLayout rl, TrafficIncident item)
+        {
+            rl.FindViewById<TextView>(Resource.Id.resultCamerasListTitle).Text = item.CameraTitle;
+            rl.FindViewById<TextView>(Resource.Id.resultCamerasListInfo).Text = item.Disclaimer;
+            rl.FindViewById<TextView>(Resource.Id.resultCamerasListDescription).Text = item.HeadingDirectionString;
+        }
+
+        public void OnPause()
+        {
+            cameraHandlers.ForEach(i => i.Paused = true);
+        }
+
+        public void OnResume()
+        {
+            cameraHandlers.ForEach(i => i.Paused = false);
+        }
+    }
+}

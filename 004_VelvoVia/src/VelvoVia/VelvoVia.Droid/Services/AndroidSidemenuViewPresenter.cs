@@ -1,0 +1,75 @@
+using System;
+using Common;
+using System.Collections.Generic;
+
+using MvvmCross.Platform;
+using MvvmCross.Platform.Droid.Platform;
+using MvvmCross.Droid.Views;
+using MvvmCross.Core.ViewModels;
+using MvvmCross.Droid.Shared.Attributes;
+using Android.Graphics;
+using MvvmCross.Droid.Shared.Presenter;
+
+namespace VelvoVia.Droid
+{
+	
+	public class AndroidSidemenuViewPresenter : MvxAndroidViewPresenter, IPresentationModeController
+	{
+		public AndroidSidemenuViewPresenter (): base ()
+		{	
+		
+		}
+
+		System.Type sidemenuType;
+		bool first = true;
+
+		public override void Show(MvxViewModelRequest request)
+		{
+			if(request.ViewModelType==sidemenuType)
+			{
+				Mvx.Resolve<IMainFragmentHost> ().OpenSideMenu ();	
+			}
+			else if(SideMenuDroid.ViewModelTypeToFragment.ContainsKey(request.ViewModelType))
+			{
+				Mvx.Resolve<IMainFragmentHost> ().ShowFragment (request, !first);	
+				first = false;
+			}
+			else 
+			{
+				base.Show (request);				
+			}
+		}
+
+		public override void Close (IMvxViewModel viewModel)
+		{
+			IMainFragmentHost fragmentHost = null;
+			Mvx.TryResolve<IMainFragmentHost> (out fragmentHost);
+			if(fragmentHost!=null)
+			{
+				if (!fragmentHost.CloseFragment (viewModel)) {
+					base.Close (viewModel);
+				}
+			}
+			else
+			{
+				IMvxAndroidCurrentTopActivity activity = null;
+				Mvx.TryResolve<IMvxAndroidCurrentTopActivity> (out activity);
+				if (activity != null) {
+					activity.Activity.Finish ();
+				}
+			}
+		}
+
+		public void SetSideMenuType (System.Type sidemenuVM)
+		{
+			sidemenuType = sidemenuVM;
+		}
+
+		List<System.Type> SideMenuTypes= new List<System.Type>();
+
+		public void RegisterAsSideMenuItem (System.Type viewModelType)
+		{
+			SideMenuTypes.Add (viewModelType);
+		}
+	}
+}

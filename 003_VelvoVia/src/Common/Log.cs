@@ -35,6 +35,10 @@ namespace Common
 
         public static void Log<T>(LogLevel level, string message, [CallerMemberName] string memberName = null, [CallerLineNumber] int lineNumber = 0) where T : LogFilter, new()
         {
+            if (level == LogLevel.Disabled || (int)level < (int)new T().Level || (int)level < (int)GlobalFilter)
+                return;
+
+            System.Diagnostics.Trace.WriteLine(string.Format("[{0}] {1}({2}): {3}", LogFilter.LevelLabels[(int)level], memberName, lineNumber, message));
         }
 
         public static LogFilterLevel GlobalFilter = LogFilterLevel.Verbose;

@@ -5,7 +5,6 @@ using System.Linq;
 using System.Text;
 using System.Windows.Input;
 using MvvmCross.Core.ViewModels;
-using VelvoVia.Settings;
 
 namespace VelvoVia.ViewModel
 {

@@ -36,14 +36,14 @@ namespace VelvoVia
         {
             IFolder folder = await GetAppFolder(folderName);
             IFile file = await folder.CreateFileAsync(fileName, CreationCollisionOption.ReplaceExisting);
-            return await file.OpenAsync(FileAccess.ReadAndWrite);
+            return await file.OpenAsync(PCLStorage.FileAccess.ReadAndWrite);
         }
         
         async public Task<Stream> OpenFileAsync(string fileName, string folderName = null)
         {
             IFolder folder = await GetAppFolder(folderName);
             IFile file = await folder.GetFileAsync(fileName);
-            return await file.OpenAsync(FileAccess.Read);
+            return await file.OpenAsync(PCLStorage.FileAccess.Read);
         }
         
         async public Task DeleteFileAsync(string fileName, string folderName = null)

@@ -60,7 +60,7 @@ namespace VelvoVia
                             if (coordsDto != null && coordsDto.Locations.Any())
                             {
                                 var coords = coordsDto.Locations.Select(x => x.ToLocation()).ToList();                                
-                                await trackManager.RegisterAsync(new Track(coords), avlRoute.Id);
+                                await trackManager.RegisterAsync(new Track(coords, avlRoute.Id));
 
                                 // add the route to the route list
                                 Profile.Routes.Add(new UserRoute(avlRoute));

@@ -1,7 +1,4 @@
 using VelvoVia;
-using VelvoVia.Messages;
-using VelvoVia.Services;
-using VelvoVia.Converters;
 using Common;
 using MvvmCross.Core.ViewModels;
 using MvvmCross.Platform;

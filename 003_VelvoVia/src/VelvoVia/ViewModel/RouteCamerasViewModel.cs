@@ -61,14 +61,14 @@ namespace VelvoVia.ViewModel
 					fromLocationString = placeName;
 					FromLocation = startloc;
 					RaisePropertyChanged(() => FromLocationString);
-					ScreenState = IsReadyForCheck() ? RouteCamerasScreenState.LocationSelected : RouteCamerasScreenState.Empty;
+					ScreenState = IsReadyForCheck() ? RouteCamerasScreenState.LocationSelected : RouteCamerasScreenState.Start;
 				}
 				else if (ScreenState == RouteCamerasScreenState.AutoCompleteTo)
 				{
 					toLocationString = placeName;
 					ToLocation = startloc;
 					RaisePropertyChanged(() => ToLocationString);
-					ScreenState = IsReadyForCheck() ? RouteCamerasScreenState.LocationSelected : RouteCamerasScreenState.Empty;
+					ScreenState = IsReadyForCheck() ? RouteCamerasScreenState.LocationSelected : RouteCamerasScreenState.Start;
 				}
 
 				IsLoading = false;
@@ -129,7 +129,7 @@ namespace VelvoVia.ViewModel
             {
                 switch (ScreenState)
                 {
-                    case RouteCamerasScreenState.Empty:
+                    case RouteCamerasScreenState.Start:
                         CamerasCommandVisible = false;
                         RouteLoadingVisible = false;
                         AutoCompleteListVisible = false;

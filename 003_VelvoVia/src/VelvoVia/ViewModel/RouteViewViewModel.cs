@@ -55,7 +55,7 @@ namespace VelvoVia.ViewModel
                     async () =>
                         {
                             await TryDeleteRoute();
-                        });
+                        }, null);
 
                 }),
                 Icon = "cancel_icon_small_red",
@@ -150,7 +150,7 @@ namespace VelvoVia.ViewModel
                     async () =>
                     {
                         await TryDeleteRoute();
-                    });
+                    }, null);
 	    }
 
 	    void closeAction()

@@ -47,7 +47,7 @@ namespace VelvoVia
             }
         }
 
-        IncidentQueryMode queryMode = IncidentQueryMode.CurrentLocation;
+        IncidentQueryMode queryMode = IncidentQueryMode.UserLocation;
         public IncidentQueryMode QueryMode { 
             get { return queryMode; }
             set 
@@ -183,7 +183,7 @@ namespace VelvoVia
 
             try
             {
-                Coordinate currentLocation = QueryMode == IncidentQueryMode.CurrentLocation ? locationManager.LastKnownLocation.Coordinate : CurrentMapCenter;
+                Coordinate currentLocation = QueryMode == IncidentQueryMode.UserLocation ? locationManager.LastKnownLocation.Coordinate : CurrentMapCenter;
 
                 // if we can't get the city at least, fail silently
                 lastUpdateFailed = true;

@@ -27,7 +27,7 @@ namespace Gpx
 			}
 			set
 			{
-				this.bearing = (value != null) ? Convert.ToSingle(value.Value.WrapTo360()) : value;
+				this.bearing = (value != null) ? Convert.ToSingle(((double)value.Value).WrapTo360()) : value;
 			}
 		}
 

@@ -5,7 +5,6 @@ using System.Windows.Input;
 using Common;
 using MvvmCross.Core.ViewModels;
 using MvvmCross.Plugins.Messenger;
-using VelvoVia.DataStorage;
 using System.Threading.Tasks;
 
 namespace VelvoVia.ViewModel
@@ -138,7 +137,7 @@ namespace VelvoVia.ViewModel
 
             this.SwitchDOWCommand = new MvxCommand<string>(dowStr =>
             {
-                var day = dowStr.DOWFromString();
+                var day = ConverterHelper.DOWFromString(dowStr);
                 if (this.DaysOfWeek.Contains(day))
                 {
                     this.DaysOfWeek.Remove(day);

@@ -1,0 +1,10 @@
+using Newtonsoft.Json;
+
+namespace VelvoVia.Api
+{
+	public class TokenDto
+	{
+		[JsonProperty ("token")]
+		public string Token { get; set; }
+	}
+}

@@ -1,0 +1,75 @@
+using System;
+using System.Windows.Input;
+using Common;
+using MvvmCross.Core.ViewModels;
+using Vernacular;
+
+namespace VelvoVia.ViewModel
+{
+	public class ChangePasswordViewModel : BaseViewModel
+	{
+		private readonly LocalUserManager userManager;
+
+		public ChangePasswordViewModel(LocalUserManager userMan)
+		{
+			userManager = userMan;
+
+			HeaderText = Catalog.GetString("Change password").ToUpper();
+			HeaderIcon = CommonStyleGuide.HeaderIconBack;
+
+			ChangePasswordCommand = new MvxCommand(async () =>
+			{
+				if (string.IsNullOrEmpty(Password))
+				{
+					App.DisplayAlert(this, Catalog.GetString("Change password"), Catalog.GetString("Please enter a password!"));
+					return;
+				}
+				if (Password != PasswordConfirm)
+				{
+					App.DisplayAlert(this, Catalog.GetString("Change password"), Catalog.GetString("The passwords do not match!"));
+					return;
+				}
+
+				bool changed = false;
+				IsLoading = true;
+				try
+				{
+					changed = await userManager.ChangePassword(Password);
+				}
+				catch (Exception e)
+				{
+					Logger.LogException(e);
+				}
+				finally
+				{
+					IsLoading = false;
+				}
+
+				if (changed)
+					this.Close(this);
+				else
+					App.DisplayAlert(this, Catalog.GetString("Change password"), Catalog.GetString("Could not change the password!"));
+			});
+		}
+
+		private string password;
+		public string Password
+		{
+			get { return password; }
+			set { Set(ref password, value, () => Password); }
+		}
+
+		private string passwordConfirm;
+		public string PasswordConfirm
+		{
+			get { return passwordConfirm; }
+			set { Set(ref passwordConfirm, value, () => PasswordConfirm); }
+		}
+
+		public string PasswordText => Catalog.GetString("New password");
+		public string PasswordConfirmText => Catalog.GetString("Confirm password");
+		public string ChangePasswordText => Catalog.GetString("Change password");
+
+		public ICommand ChangePasswordCommand { get; private set; }
+	}
+}

@@ -1,0 +1,24 @@
+// Stand-in for ModernHttpClient's NativeMessageHandler (the phone's network stack): not served.
+// It sends the hosts that the app names (the traffic service, Google's maps APIs) to the server
+// stand-in at VELVOVIA_SERVER (default http://127.0.0.1:5080), keeping path and query.
+using System;
+using System.Net.Http;
+using System.Threading;
+using System.Threading.Tasks;
+
+namespace ModernHttpClient
+{
+	public class NativeMessageHandler : HttpClientHandler
+	{
+		static readonly string[] RedirectedHosts = { "traffic-service.example", "maps.googleapis.com" };
+
+		public static Uri Server => new Uri(Environment.GetEnvironmentVariable("VELVOVIA_SERVER") ?? "http://127.0.0.1:5080");
+
+		protected override Task<HttpResponseMessage> SendAsync(HttpRequestMessage request, CancellationToken cancellationToken)
+		{
+			if (Array.IndexOf(RedirectedHosts, request.RequestUri.Host) >= 0)
+				request.RequestUri = new UriBuilder(request.RequestUri) { Scheme = Server.Scheme, Host = Server.Host, Port = Server.Port }.Uri;
+			return base.SendAsync(request, cancellationToken);
+		}
+	}
+}

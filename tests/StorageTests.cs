@@ -1,0 +1,54 @@
+using System;
+using System.Collections.Generic;
+using System.IO;
+using System.Threading.Tasks;
+using Common;
+using MvvmCross.Plugins.Messenger;
+using Xunit;
+
+namespace VelvoVia.Tests
+{
+	public class StorageTests
+	{
+		[Fact]
+		public async Task RecordedTrackIsSavedAsGpxAndLoadedOnTheNextStart()
+		{
+			var device = new DeviceFolder();
+			var start = new DateTime(2026, 3, 2, 8, 15, 0, DateTimeKind.Utc);
+			var points = new List<Location>
+			{
+				new Location { Coordinate = new Coordinate(48.2082, 16.3738), Altitude = 170, Course = 90, Timestamp = start },
+				new Location { Coordinate = new Coordinate(48.2100, 16.3800), Altitude = 172, Course = 45, Timestamp = start.AddMinutes(1) },
+			};
+			await new TrackManager(new StorageService(device)).RegisterAsync(new Track(points, 7));
+			Assert.True(File.Exists(Path.Combine(device.DocumentsFolderPath, "VelvoVia", "Routes", "7.gpx")));
+
+			var manager = new TrackManager(new StorageService(device));
+			var loaded = manager.GetTrackWithId(7);
+
+			Assert.NotNull(loaded);
+			Assert.Equal(2, loaded.Points.Count);
+			Assert.Equal(48.2100, loaded.End.Coordinate.Latitude, 6);
+			Assert.Equal(16.3800, loaded.End.Coordinate.Longitude, 6);
+			Assert.Equal(172, loaded.End.Altitude);
+			Assert.Equal(45, loaded.End.Course);
+			Assert.Equal(start, loaded.Start.Timestamp.ToUniversalTime());
+
+			await manager.DeleteTrackAsync(loaded);
+			Assert.Null(manager.GetTrackWithId(7));
+			Assert.Empty(Directory.GetFiles(Path.Combine(device.DocumentsFolderPath, "VelvoVia", "Routes")));
+		}
+
+		[Fact]
+		public async Task FirstStartLastsUntilSettingsAreSaved()
+		{
+			var storage = new StorageService(new DeviceFolder());
+			var settings = new SettingsManager(new MvxMessengerHub(), storage, null);
+
+			Assert.True(await settings.IsFirstStart());
+			await storage.SaveObjectAsync("settings.dat", new AppSettings { CountryCode = "AT" });
+			Assert.False(await settings.IsFirstStart());
+			Assert.Equal("AT", (await storage.LoadObjectAsync<AppSettings>("settings.dat")).CountryCode);
+		}
+	}
+}

@@ -19,7 +19,7 @@ namespace VelvoVia.Api
 			Func<Task<string>> getTokenAsync)
 			: base (apiBaseAddress, getTokenAsync)
 		{
-			ApiImpl = new Lazy<IGoogleAutoCompleteRestApi> (() => RestService.For<IGoogleAutoCompleteRestApi> (HttpClient));
+			ApiImpl = new Lazy<IGoogleAutoCompleteRestApi> (() => RestService.For<IGoogleAutoCompleteRestApi> (HttpClient, RefitSettings));
 		}
 
 		protected override string ParseApiStatusMessage (string statusMessage, string methodName)

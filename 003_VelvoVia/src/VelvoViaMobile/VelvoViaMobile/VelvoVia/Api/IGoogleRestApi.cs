@@ -9,6 +9,6 @@ namespace VelvoVia.Api
 	{
 		[Headers("Authorization: Token")]
 		[Get("/json?latlng={latlng}")]
-		Task<HttpResponseMessage> ReverseGeocode([Body(BodySerializationMethod.Serialized)] string latlng);
+		Task<HttpResponseMessage> ReverseGeocode(string latlng);
 	}
 }

@@ -16,7 +16,7 @@ namespace VelvoVia.Api
         public VelvoViaRestApiService(Func<Task<string>> getTokenAsync) :
             base(getTokenAsync: getTokenAsync, apiBaseAddress: apiBaseAddress)
         {
-            ApiImpl = new Lazy<IVelvoViaRestApi>(() => RestService.For<IVelvoViaRestApi>(HttpClient));
+            ApiImpl = new Lazy<IVelvoViaRestApi>(() => RestService.For<IVelvoViaRestApi>(HttpClient, RefitSettings));
         }
 
         protected override string ParseApiStatusMessage(string statusMessage, string methodName)

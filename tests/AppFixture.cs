@@ -1,10 +1,7 @@
 using System;
-using System.Collections.Generic;
 using System.Net;
 using System.Net.Sockets;
 using Microsoft.AspNetCore.Builder;
-using MvvmCross.Platform;
-using MvvmCross.Plugins.Messenger;
 using Xunit;
 
 namespace VelvoVia.Tests
@@ -23,17 +20,6 @@ namespace VelvoVia.Tests
 			Environment.SetEnvironmentVariable("VELVOVIA_SERVER", url);
 			server = TrafficServer.Create(url);
 			server.StartAsync().Wait();
-		}
-
-		/// <summary>A fresh IoC with the messenger; the alerts that the app publishes are collected.</summary>
-		public List<ErrorAppMessage> ResetIoC()
-		{
-			Mvx.ClearAll();
-			var messenger = new MvxMessengerHub();
-			Mvx.RegisterSingleton<IMvxMessenger>(messenger);
-			var alerts = new List<ErrorAppMessage>();
-			Mvx.RegisterSingleton(new List<object> { messenger.Subscribe<ErrorAppMessage>(alerts.Add) });
-			return alerts;
 		}
 
 		public void Dispose()

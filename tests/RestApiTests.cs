@@ -3,6 +3,7 @@ using System.Collections.Generic;
 using System.Linq;
 using System.Threading.Tasks;
 using Common;
+using MvvmCross.Platform;
 using VelvoVia.Api;
 using VelvoVia.Model;
 using Xunit;
@@ -12,18 +13,21 @@ namespace VelvoVia.Tests
 	[Collection("App")]
 	public class RestApiTests
 	{
-		static readonly Coordinate Stephansplatz = new Coordinate(48.2085, 16.3721);
+		static readonly Coordinate Stephansplatz = FakeDevice.Stephansplatz;
 		readonly List<ErrorAppMessage> alerts;
-		readonly RestApi api = new RestApi();
+		readonly IRestApi api;
 
-		public RestApiTests(AppFixture app)
+		public RestApiTests(AppFixture server)
 		{
-			alerts = app.ResetIoC();
+			alerts = new TestApp().Alerts;
+			api = Mvx.Resolve<IRestApi>();
 		}
+
+		public static string NewEmail() => Guid.NewGuid().ToString("N") + "@example.com";
 
 		async Task<string> SignUpAndLogin(string password = "secret1")
 		{
-			var email = Guid.NewGuid().ToString("N") + "@example.com";
+			var email = NewEmail();
 			Assert.True(await api.SignUp(new UserCredentialsDto { Email = email, Password = password, PasswordConfirm = password }));
 			Assert.NotNull(await api.Login(new UserCredentialsDto { Email = email, Password = password }));
 			return email;

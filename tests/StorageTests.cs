@@ -13,7 +13,7 @@ namespace VelvoVia.Tests
 		[Fact]
 		public async Task RecordedTrackIsSavedAsGpxAndLoadedOnTheNextStart()
 		{
-			var device = new DeviceFolder();
+			var device = new FakeDevice();
 			var start = new DateTime(2026, 3, 2, 8, 15, 0, DateTimeKind.Utc);
 			var points = new List<Location>
 			{
@@ -42,7 +42,7 @@ namespace VelvoVia.Tests
 		[Fact]
 		public async Task FirstStartLastsUntilSettingsAreSaved()
 		{
-			var storage = new StorageService(new DeviceFolder());
+			var storage = new StorageService(new FakeDevice());
 			var settings = new SettingsManager(new MvxMessengerHub(), storage, null);
 
 			Assert.True(await settings.IsFirstStart());

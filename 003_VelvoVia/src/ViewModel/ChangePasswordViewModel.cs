@@ -1,6 +1,5 @@
 using System;
 using System.Windows.Input;
-using Common;
 using MvvmCross.Core.ViewModels;
 using Vernacular;
 
@@ -30,25 +29,12 @@ namespace VelvoVia.ViewModel
 					return;
 				}
 
-				bool changed = false;
 				IsLoading = true;
-				try
-				{
-					changed = await userManager.ChangePassword(Password);
-				}
-				catch (Exception e)
-				{
-					Logger.LogException(e);
-				}
-				finally
-				{
-					IsLoading = false;
-				}
+				var changed = await userManager.ChangePassword(Password);
+				IsLoading = false;
 
 				if (changed)
 					this.Close(this);
-				else
-					App.DisplayAlert(this, Catalog.GetString("Change password"), Catalog.GetString("Could not change the password!"));
 			});
 		}
 

@@ -1,6 +1,5 @@
 using System;
 using System.Windows.Input;
-using Common;
 using MvvmCross.Core.ViewModels;
 using Vernacular;
 
@@ -25,25 +24,12 @@ namespace VelvoVia.ViewModel
 					return;
 				}
 
-				bool requested = false;
 				IsLoading = true;
-				try
-				{
-					requested = await userManager.PasswordReset(Email);
-				}
-				catch (Exception e)
-				{
-					Logger.LogException(e);
-				}
-				finally
-				{
-					IsLoading = false;
-				}
+				var requested = await userManager.PasswordReset(Email);
+				IsLoading = false;
 
 				if (requested)
 					this.Close(this);
-				else
-					App.DisplayAlert(this, Catalog.GetString("Forgot password"), Catalog.GetString("Could not request a password reset!"));
 			});
 		}
 

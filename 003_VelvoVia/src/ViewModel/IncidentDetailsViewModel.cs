@@ -44,25 +44,14 @@ namespace VelvoVia.ViewModel
 			if (!CanVote)
 				return;
 
-			TrafficIncident updated;
 			IsLoading = true;
-			try
-			{
-				updated = await incidentManager.VoteIncident(Incident, vote);
-			}
-			finally
-			{
-				IsLoading = false;
-			}
+			var updated = await incidentManager.VoteIncident(Incident, vote);
+			IsLoading = false;
 
 			if (updated != null)
 			{
 				Incident = updated;
 				CanVote = false;
-			}
-			else
-			{
-				App.DisplayAlert(this, Catalog.GetString("Vote"), Catalog.GetString("Could not send your vote!"));
 			}
 		}
 

@@ -1,6 +1,5 @@
 using System;
 using System.Windows.Input;
-using Common;
 using MvvmCross.Core.ViewModels;
 using MvvmCross.Platform;
 using Vernacular;
@@ -32,25 +31,12 @@ namespace VelvoVia.ViewModel
 					return;
 				}
 
-				bool loggedIn = false;
 				IsLoading = true;
-				try
-				{
-					loggedIn = await userManager.LoginAsync(Email, Password);
-				}
-				catch (Exception e)
-				{
-					Logger.LogException(e);
-				}
-				finally
-				{
-					IsLoading = false;
-				}
+				var loggedIn = await userManager.LoginAsync(Email, Password);
+				IsLoading = false;
 
 				if (loggedIn)
 					this.Close(this);
-				else
-					App.DisplayAlert(this, Catalog.GetString("Login"), Catalog.GetString("Login failed. Please check your email and password!"));
 			});
 
 			FacebookLoginCommand = new MvxCommand(() =>
@@ -61,25 +47,12 @@ namespace VelvoVia.ViewModel
 
 				facebook.StartLogin(async (userId, accessToken) =>
 				{
-					bool loggedIn = false;
 					IsLoading = true;
-					try
-					{
-						loggedIn = await userManager.LoginSocialAsync(accessToken);
-					}
-					catch (Exception e)
-					{
-						Logger.LogException(e);
-					}
-					finally
-					{
-						IsLoading = false;
-					}
+					var loggedIn = await userManager.LoginSocialAsync(accessToken);
+					IsLoading = false;
 
 					if (loggedIn)
 						this.Close(this);
-					else
-						App.DisplayAlert(this, Catalog.GetString("Login"), Catalog.GetString("Facebook login failed!"));
 				},
 				message => App.DisplayAlert(this, Catalog.GetString("Login"), Catalog.GetString("Facebook login failed!")),
 				() => { });

@@ -1,4 +1,3 @@
-using System;
 using System.Threading.Tasks;
 using System.Windows.Input;
 using Common;
@@ -28,14 +27,8 @@ namespace VelvoVia.ViewModel
 			LogoutCommand = new MvxCommand(async () =>
 			{
 				IsLoading = true;
-				try
-				{
-					await userManager.Logout();
-				}
-				finally
-				{
-					IsLoading = false;
-				}
+				await userManager.Logout();
+				IsLoading = false;
 				this.Close(this);
 			});
 		}
@@ -59,30 +52,14 @@ namespace VelvoVia.ViewModel
 
 		async Task SaveNewsLetterAsync(bool subscribe)
 		{
-			UserProfileDto result = null;
 			IsLoading = true;
-			try
-			{
-				result = await restApi.UpdateNewsLetterSubscription(new NewsLetterSubscriptionDto { NeedsNewsLetter = subscribe });
-			}
-			catch (Exception e)
-			{
-				Logger.LogException(e);
-			}
-			finally
-			{
-				IsLoading = false;
-			}
+			var result = await restApi.UpdateNewsLetterSubscription(new NewsLetterSubscriptionDto { NeedsNewsLetter = subscribe });
+			IsLoading = false;
 
 			if (result != null)
-			{
 				userManager.Profile.NeedsNewsLetter = subscribe;
-			}
 			else
-			{
 				Set(ref needsNewsLetter, !subscribe, () => NeedsNewsLetter);
-				App.DisplayAlert(this, Catalog.GetString("My profile"), Catalog.GetString("Could not save the newsletter setting!"));
-			}
 		}
 
 		public string EmailText => Catalog.GetString("Email");

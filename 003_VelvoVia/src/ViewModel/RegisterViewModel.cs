@@ -1,6 +1,5 @@
 using System;
 using System.Windows.Input;
-using Common;
 using MvvmCross.Core.ViewModels;
 using Vernacular;
 
@@ -35,25 +34,12 @@ namespace VelvoVia.ViewModel
 					return;
 				}
 
-				bool registered = false;
 				IsLoading = true;
-				try
-				{
-					registered = await userManager.RegisterUser(Email, Password, PasswordConfirm, NeedsNewsLetter);
-				}
-				catch (Exception e)
-				{
-					Logger.LogException(e);
-				}
-				finally
-				{
-					IsLoading = false;
-				}
+				var registered = await userManager.RegisterUser(Email, Password, PasswordConfirm, NeedsNewsLetter);
+				IsLoading = false;
 
 				if (registered)
 					this.Close(this);
-				else
-					App.DisplayAlert(this, Catalog.GetString("Register"), Catalog.GetString("Registration failed!"));
 			});
 		}
 

@@ -60,6 +60,9 @@ namespace VelvoVia.ViewModel
 			menuItems.Add (new FlyoutMenuItem<RouteCamerasViewModel>(Catalog.GetString ("Route cameras").ToUpper()));
 			menuItems.Add (new FlyoutMenuItem<RouteListViewModel>(Catalog.GetString ("My trips").ToUpper ()));
 			menuItems.Add (new FlyoutMenuItem<MyProfileViewModel>(Catalog.GetString ("My profile").ToUpper ()){ RequiresLogin = true });
+			menuItems.Add (new FlyoutMenuItem<ShopViewModel>(Catalog.GetString ("Shop").ToUpper ()));
+			menuItems.Add (new FlyoutMenuItem<FeatureVotingViewModel>(Catalog.GetString ("Feature voting").ToUpper ()));
+
 			MenuItems = menuItems; 
 			foreach (IFlyoutMenuItem item in menuItems) 
 			{

@@ -32,6 +32,14 @@ namespace MvvmCross.Core.ViewModels
 		public IDictionary<string, string> Data { get; } = new Dictionary<string, string>();
 	}
 
+	public static class MvxPropertyNameExtensionMethods
+	{
+		public static string GetPropertyNameFromExpression<T>(this object target, Expression<Func<T>> expression)
+		{
+			return ((MemberExpression)expression.Body).Member.Name;
+		}
+	}
+
 	public abstract class MvxNotifyPropertyChanged : INotifyPropertyChanged
 	{
 		public event PropertyChangedEventHandler PropertyChanged;
@@ -41,7 +49,7 @@ namespace MvvmCross.Core.ViewModels
 
 		protected void RaisePropertyChanged<T>(Expression<Func<T>> property)
 		{
-			RaisePropertyChanged(((MemberExpression)property.Body).Member.Name);
+			RaisePropertyChanged(this.GetPropertyNameFromExpression(property));
 		}
 
 		protected void RaisePropertyChanged(string propertyName)

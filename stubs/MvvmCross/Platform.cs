@@ -138,6 +138,11 @@ namespace MvvmCross.Platform.IoC
 		public Type ImplementationType { get; private set; }
 	}
 
+	/// <summary>Kept by the app's linker hints; property injection is not used.</summary>
+	public class MvxPropertyInjector
+	{
+	}
+
 	public static class MvxTypeExtensions
 	{
 		public static IEnumerable<Type> CreatableTypes(this Assembly assembly)

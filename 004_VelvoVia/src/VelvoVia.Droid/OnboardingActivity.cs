@@ -11,9 +11,7 @@ using MvvmCross.Platform;
 using System.Collections.Generic;
 using Android.Support.V4.View;
 using Android.Support.V4.App;
-using MvvmCross.Droid.Shared.Attributes;
 using VelvoVia.ViewModel;
-using VelvoVia.ScreenDefinitions;
 
 namespace VelvoVia.Droid
 {

@@ -7,7 +7,6 @@ using Android.Widget;
 using MvvmCross.Droid.Views;
 using MvvmCross.Core.ViewModels;
 using VelvoVia.ViewModel;
-using MvvmCross.Binding.BindingContext;
 
 
 namespace VelvoVia.Droid

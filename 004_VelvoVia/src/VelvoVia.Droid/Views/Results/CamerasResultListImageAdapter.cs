@@ -5,7 +5,7 @@ using Android.Content;
 using Android.Views;
 using Android.Widget;
 using VelvoVia.ViewModel;
-using VelvoVia.Common;
+using Common;
 using System.Collections.Concurrent;
 using Android.Views.Animations;
 using Android.Graphics;

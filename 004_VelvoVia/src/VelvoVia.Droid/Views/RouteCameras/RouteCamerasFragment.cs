@@ -10,8 +10,6 @@ using MvvmCross.Core.ViewModels;
 using MvvmCross.Platform;
 using MvvmCross.Droid.Views;
 using VelvoVia.ViewModel;
-using VelvoVia.Common;
-using MvvmCross.Binding.BindingContext;
 
 
 namespace VelvoVia.Droid
@@ -43,7 +41,7 @@ namespace VelvoVia.Droid
             }
             catch (Exception e)
             {
-                e.LogException();
+                Common.Logger.LogException(e);
             }
             return v;
         }
@@ -58,21 +56,21 @@ namespace VelvoVia.Droid
 
         void UpdateScreen()
         {
-            if (ViewModel.ScreenState == RouteCamerasScreenState.EditingFirst)
+            if (ViewModel.ScreenState == RouteCamerasScreenState.AutoCompleteFrom)
             {
                 SetToLocation(true);
                 (autoCompleteLayout.LayoutParameters as RelativeLayout.LayoutParams).RemoveRule(LayoutRules.Below);
                 (autoCompleteLayout.LayoutParameters as RelativeLayout.LayoutParams).AddRule(LayoutRules.Below, Resource.Id.fromText);
                 fromText.Visibility = ViewStates.Visible;
             }
-            else if (ViewModel.ScreenState == RouteCamerasScreenState.EditingSecond)
+            else if (ViewModel.ScreenState == RouteCamerasScreenState.AutoCompleteTo)
             {
                 SetToLocation(false);
                 (autoCompleteLayout.LayoutParameters as RelativeLayout.LayoutParams).RemoveRule(LayoutRules.Below);
                 (autoCompleteLayout.LayoutParameters as RelativeLayout.LayoutParams).AddRule(LayoutRules.Below, Resource.Id.toText);
                 fromText.Visibility = ViewStates.Invisible;
             }
-            else if (ViewModel.ScreenState == RouteCamerasScreenState.SelectFromFavorites || ViewModel.ScreenState == RouteCamerasScreenState.EditingNone)
+            else if (ViewModel.ScreenState == RouteCamerasScreenState.LocationSelected || ViewModel.ScreenState == RouteCamerasScreenState.Start)
             {
                 SetToLocation(true);
                 fromText.Visibility = ViewStates.Visible;
@@ -92,13 +90,13 @@ namespace VelvoVia.Droid
         void FromFocused(object sender, View.FocusChangeEventArgs e)
         {
             if (e.HasFocus)
-                this.ViewModel.ScreenState = RouteCamerasScreenState.EditingFirst;
+                this.ViewModel.ScreenState = RouteCamerasScreenState.AutoCompleteFrom;
         }
 
         void ToFocused(object sender, View.FocusChangeEventArgs e)
         {
             if (e.HasFocus)
-                this.ViewModel.ScreenState = RouteCamerasScreenState.EditingSecond;
+                this.ViewModel.ScreenState = RouteCamerasScreenState.AutoCompleteTo;
         }
 
     }

@@ -6,7 +6,6 @@ using Android.Widget;
 using Android.OS;
 
 using MvvmCross.Droid.Views;
-using MvvmCross.Droid.Shared.Attributes;
 using VelvoVia.ViewModel;
 
 namespace VelvoVia.Droid

@@ -6,9 +6,7 @@ using MvvmCross.Platform;
 using MvvmCross.Platform.Droid.Platform;
 using MvvmCross.Droid.Views;
 using MvvmCross.Core.ViewModels;
-using MvvmCross.Droid.Shared.Attributes;
 using Android.Graphics;
-using MvvmCross.Droid.Shared.Presenter;
 
 namespace VelvoVia.Droid
 {

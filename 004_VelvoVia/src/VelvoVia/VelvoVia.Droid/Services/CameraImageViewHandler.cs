@@ -63,7 +63,7 @@ namespace VelvoVia.Droid
 
 		void HandleRefreshMessage(RefreshMvxMessage msg)
 		{
-			if (msg.RefreshId.HasFlag (RefreshTick.Tick))
+			if (msg.RefreshId.HasFlag (RefreshTick.Small))
 			{
 				if (!Paused) {
 					UpdateCamPic ().Forget ();

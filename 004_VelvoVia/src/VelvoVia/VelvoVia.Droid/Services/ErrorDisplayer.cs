@@ -26,7 +26,7 @@ namespace VelvoVia.Droid
             {
                 Toast.MakeText(Setup.ApplicationContext, msg.MessageText, ToastLength.Long).Show();
             }
-            else if (msg.Action == AppErrorAction.ToastWithActions)
+            else if (msg.Action == AppErrorAction.MessageBox)
             {
                 var currentActivity = Mvx.Resolve<IMvxAndroidCurrentTopActivity>().Activity;
                 var dlg = new AlertDialog.Builder(currentActivity.Window.Context).Create();
@@ -48,7 +48,7 @@ namespace VelvoVia.Droid
                 }
                 dlg.Show();
             }
-            else if (msg.Action == AppErrorAction.OpenLocationSettings)
+            else if (msg.Action == AppErrorAction.VisitSettings)
             {
                 var currentActivity = Mvx.Resolve<IMvxAndroidCurrentTopActivity>().Activity;
                 currentActivity.StartActivity(new Intent(Android.Provider.Settings.ActionLocationSourceSettings));

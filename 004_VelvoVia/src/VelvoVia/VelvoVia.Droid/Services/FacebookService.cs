@@ -84,7 +84,7 @@ namespace VelvoVia.Droid
 				{
 					if (pendingAction == PendingAction.APP_LOGIN)
 					{
-						Common.Logger.Log(Common.LogLevel.Verbose, "Android Facebook: logged in");
+						Common.Logger.Log(Common.LogLevel.Trace, "Android Facebook: logged in");
                         if (Profile.CurrentProfile == null)
                         {
 							Profile.FetchProfileForCurrentAccessToken();
@@ -94,9 +94,9 @@ namespace VelvoVia.Droid
 							if (AccessToken.CurrentAccessToken.IsExpired)
                             {
                                 AccessToken.RefreshCurrentAccessTokenAsync();
-                                Common.Logger.Log(Common.LogLevel.Verbose, "Android Facebook: app logged in, token refreshed");
+                                Common.Logger.Log(Common.LogLevel.Trace, "Android Facebook: app logged in, token refreshed");
                             }
-                            Common.Logger.Log(Common.LogLevel.Verbose, $"Android Facebook: profile id: {Profile.CurrentProfile.Id}");
+                            Common.Logger.Log(Common.LogLevel.Trace, $"Android Facebook: profile id: {Profile.CurrentProfile.Id}");
                             callbackForLogin(Profile.CurrentProfile.Id, AccessToken.CurrentAccessToken.Token);
                             callbackForLogin = null;
                         }
@@ -110,7 +110,7 @@ namespace VelvoVia.Droid
 				{
 					if (pendingAction != PendingAction.NONE)
                     {
-						Common.Logger.Log(Common.LogLevel.Verbose, $"Android Facebook: login canceled");
+						Common.Logger.Log(Common.LogLevel.Trace, $"Android Facebook: login canceled");
 						pendingAction = PendingAction.NONE;
                         if (callbackForCancel != null)
                         {
@@ -138,11 +138,11 @@ namespace VelvoVia.Droid
             {
                 HandleSuccess = shareResult =>
                 {
-                    Common.Logger.Log(Common.LogLevel.Verbose, $"Android Facebook: Success postid:" + shareResult.PostId);
+                    Common.Logger.Log(Common.LogLevel.Trace, $"Android Facebook: Success postid:" + shareResult.PostId);
                 },
                 HandleCancel = () =>
                 {
-                    Common.Logger.Log(Common.LogLevel.Verbose, "Android Facebook: sharing canceled");
+                    Common.Logger.Log(Common.LogLevel.Trace, "Android Facebook: sharing canceled");
                 },
                 HandleError = shareError =>
                 {

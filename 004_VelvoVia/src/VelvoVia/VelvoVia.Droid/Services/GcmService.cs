@@ -20,7 +20,7 @@ namespace VelvoVia.Droid
     {
         public static PushNotificationData Decode(Bundle bundle)
         {
-            var type = PushNotificationType.CONSTITUENT_MESSAGE;
+            var type = PushNotificationType.RouteEvent;
             var text = bundle.GetString("message");
 
             return new PushNotificationData() {Type = type, Text = text}; 
@@ -66,8 +66,8 @@ namespace VelvoVia.Droid
             var registrationId = preferences.GetString(regIdProperty, string.Empty);
             if (registrationId == string.Empty)
             {
-                Common.Logger.Log(Common.LogLevel.Verbose, "Registration ID was not found.");
-                currentStoredFlags = PushNotificationFlags.IS_CHANGED;
+                Common.Logger.Log(Common.LogLevel.Trace, "Registration ID was not found.");
+                currentStoredFlags = PushNotificationFlags.All;
                 return null;
             }
 
@@ -85,7 +85,7 @@ namespace VelvoVia.Droid
             editor.PutInt(notificationFlagProperty, (int) flags);
 			editor.Commit();
             currentStoredFlags = flags;
-			Logger.Log(LogLevel.Verbose, $"GCM Registration ID {registrationId} stored on app version {appVersion}.");
+			Logger.Log(LogLevel.Trace, $"GCM Registration ID {registrationId} stored on app version {appVersion}.");
         }
 
         int GetAppVersion()
@@ -109,9 +109,9 @@ namespace VelvoVia.Droid
                 var registered = !String.IsNullOrEmpty(newRegistrationId);
                 if (registered)
                     GcmRegistrationId = newRegistrationId;
-                await Mvx.Resolve<IRestApi>().UpdatePushNotification(GcmRegistrationId, default(PushNotificationFlags));
+                await Mvx.Resolve<IRestApi>().UpdatePushNotification(GcmRegistrationId, (int)default(PushNotificationFlags));
 
-                Logger.Log(registered ? LogLevel.Verbose : LogLevel.Error, $"Registering device with server {(registered ? "succeeded" : "failed")}.");
+                Logger.Log(registered ? LogLevel.Trace : LogLevel.Error, $"Registering device with server {(registered ? "succeeded" : "failed")}.");
                 if (registered)
                 {
                     StoreRegistrationData(newRegistrationId, currentStoredFlags);
@@ -135,7 +135,7 @@ namespace VelvoVia.Droid
         public override void OnReceive(Context context, Intent intent)
         {
             ComponentName comp = new ComponentName(context, Java.Lang.Class.FromType(typeof(GcmIntentService)));
-            Logger.Log(LogLevel.Debug, "Received push notification");
+            Logger.Log(LogLevel.Trace, "Received push notification");
             StartWakefulService(context, (intent.SetComponent(comp)));
             ResultCode = Result.Ok;
         }
@@ -214,7 +214,7 @@ namespace VelvoVia.Droid
                         break;
 
                     default:
-                        Logger.Log(LogLevel.Verbose, $"Unknown GCM message of type '{messageType}': {extras}");
+                        Logger.Log(LogLevel.Trace, $"Unknown GCM message of type '{messageType}': {extras}");
                         break;
                 }
             }
@@ -258,7 +258,7 @@ namespace VelvoVia.Droid
             var notificationData = BundleDecoder.Decode(dataBundle);
             if (!VelvoViaLifecycleHandler.IsApplicationInForeground)
             {
-                Logger.Log(LogLevel.Debug, "Try to show notification after receiving push notification");
+                Logger.Log(LogLevel.Trace, "Try to show notification after receiving push notification");
 
                 var displayTitle = notificationData.GetDisplayTitle();
                 var displayMessage = notificationData.GetDisplayMessage();
@@ -307,7 +307,7 @@ namespace VelvoVia.Droid
             }
             else
             {
-                Logger.Log(LogLevel.Debug, $"Received push notification while awake: {dataBundle}");
+                Logger.Log(LogLevel.Trace, $"Received push notification while awake: {dataBundle}");
             }
         }
 

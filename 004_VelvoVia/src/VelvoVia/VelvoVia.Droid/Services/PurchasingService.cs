@@ -1,4 +1,3 @@
-using VelvoVia.Core;
 using Android.App;
 using Android.Content;
 using Android.OS;

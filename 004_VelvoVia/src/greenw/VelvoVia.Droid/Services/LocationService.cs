@@ -43,10 +43,10 @@ namespace VelvoVia.Droid
 		public AppWarning GetAppWarnings()
 		{
 			// currently only checks for network availability and whether the GPS is enabled
-			var isGpsEnabled = Android.App.Application.Context.GetSystemService(Context.LocationService) as LocationManager;
-			if (!isGpsEnabled.IsProviderEnabled(LocationManager.GpsProvider))
+			var isGpsEnabled = Android.App.Application.Context.GetSystemService(Context.LocationService) as Android.Locations.LocationManager;
+			if (!isGpsEnabled.IsProviderEnabled(Android.Locations.LocationManager.GpsProvider))
 			{
-				return AppWarning.NoGps;
+				return AppWarning.GpsNotAvailable;
 			}
 			else
 			{
@@ -54,11 +54,11 @@ namespace VelvoVia.Droid
 				var net = cm.ActiveNetworkInfo;
 				if (net == null || !net.IsConnected)
 				{
-					return AppWarning.NoNetwork;
+					return AppWarning.InternetNotAvailable;
 				}
 			}
 
-			return AppWarning.None;
+			return AppWarning.NoWarning;
 		}
 
 		public async Task<AppStartError> Init(Action<AppStartError> callback)
@@ -79,12 +79,12 @@ namespace VelvoVia.Droid
 
 					this.isResolvingError = false;
 
-					return res ? AppStartError.None : AppStartError.GooglePlayNotAvailable;
+					return res ? AppStartError.NoError : AppStartError.MapNotStartable;
 				}
 				else
 				{
 					Logger.Log(LogLevel.Error, "Google Play services are not available, no recovery exists!", "Init", 82);
-					return AppStartError.GooglePlayNotAvailable;
+					return AppStartError.MapNotStartable;
 				}
 			}
 			else
@@ -92,7 +92,7 @@ namespace VelvoVia.Droid
 				googleApiClient = new GoogleApiClientBuilder(Android.App.Application.Context, this, this).AddApi(LocationServices.Api).Build();
 			}
 
-			return  AppStartError.None;
+			return  AppStartError.NoError;
 		}
 
 		public void OnConnected(Bundle connectionHint)

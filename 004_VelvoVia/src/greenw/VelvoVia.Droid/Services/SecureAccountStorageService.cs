@@ -8,7 +8,6 @@ using Android.App;
 using Android.Content;
 using MvvmCross.Platform;
 using MvvmCross.Core.ViewModels;
-using VelvoVia.Interfaces;
 using VelvoVia;
 
 namespace VelvoVia.Droid

@@ -81,25 +81,25 @@ namespace VelvoVia.Droid
 
 		private void ViewmodelPropertyChangedHandler(object sender, System.ComponentModel.PropertyChangedEventArgs e)
 		{
-			if (e.PropertyName == ViewModel.PropertyNameOf(() => ViewModel.LayersVisibility) 
-				|| e.PropertyName == ViewModel.PropertyNameOf (() => ViewModel.LastSelectedIncident)) 
+			if (e.PropertyName == ViewModel.GetPropertyNameFromExpression(() => ViewModel.LayersVisibility) 
+				|| e.PropertyName == ViewModel.GetPropertyNameFromExpression(() => ViewModel.LastSelectedIncident)) 
 			{
 				SyncMarkersAlphaState ();
             }
-            else if (e.PropertyName == ViewModel.PropertyNameOf(() => ViewModel.AutomaticFollowUserLocation))
+            else if (e.PropertyName == ViewModel.GetPropertyNameFromExpression(() => ViewModel.AutomaticFollowUserLocation))
 			{
 				SyncMyLocation ();
 				SyncMapLocationWithMyLocation ();
             }
 
-			if (e.PropertyName == ViewModel.PropertyNameOf (() => ViewModel.LayersVisibility)) 
+			if (e.PropertyName == ViewModel.GetPropertyNameFromExpression(() => ViewModel.LayersVisibility)) 
 			{
                 SetCameraHandlerPausedTrueIfLayerVisible();
 			}
 
-            if (e.PropertyName == ViewModel.PropertyNameOf(() => ViewModel.LastSelectedIncident) 
+            if (e.PropertyName == ViewModel.GetPropertyNameFromExpression(() => ViewModel.LastSelectedIncident) 
                 && ViewModel.LastSelectedIncident != null 
-                && ViewModel.LastSelectedIncident.Type == TrafficIncidentType.CameraImage)
+                && ViewModel.LastSelectedIncident.Type == TrafficIncidentType.Camera)
 			{
 				cameraHandler.SetCamera(ViewModel.LastSelectedIncident.Url, ViewModel.LastSelectedIncident.RefreshInterval);
 			}

@@ -1,6 +1,6 @@
 #pragma warning disable 1591
-// The app's own resource ids (Xamarin generates them from Resources/): one per resource file or
-// android:id that the code uses.
+// The app's own resource ids (Xamarin generates them from Resources/): one per resource file,
+// value and android:id, numbered as aapt numbers them.
 
 namespace VelvoVia.Droid
 {

@@ -75,7 +75,11 @@ namespace Android
 		}
 
 		/// <summary>Connected: ConnectivityManager.ActiveNetworkInfo is null while this is false.</summary>
-		public static bool NetworkOn { get; set; } = true;
+		public static bool NetworkOn
+		{
+			get { return ModernHttpClient.NativeMessageHandler.Connected; }
+			set { ModernHttpClient.NativeMessageHandler.Connected = value; }
+		}
 
 		public static (double Latitude, double Longitude) Position { get; private set; } = Vienna;
 

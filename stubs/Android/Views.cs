@@ -75,6 +75,8 @@ namespace Android.Views
 		public virtual int Height => LayoutParameters != null && LayoutParameters.Height > 0 ? LayoutParameters.Height : Device.ScreenHeight;
 
 		public event EventHandler Click;
+
+		public bool HasOnClickListeners => Click != null || clickListener != null;
 		public event EventHandler<FocusChangeEventArgs> FocusChange;
 #pragma warning disable CS0067 // never raised: nothing is laid out
 		public event EventHandler<LayoutChangeEventArgs> LayoutChange;
@@ -125,6 +127,13 @@ namespace Android.Views
 		public void SetBackgroundResource(int resid)
 		{
 			BackgroundResource = resid;
+		}
+
+		public Color BackgroundColor { get; private set; }
+
+		public void SetBackgroundColor(Color color)
+		{
+			BackgroundColor = color;
 		}
 
 		public void SetWillNotDraw(bool willNotDraw)

@@ -96,7 +96,7 @@ namespace MvvmCross.Droid.Platform
 			var registry = new MvxTargetBindingFactoryRegistry();
 			FillTargetFactories(registry);
 			Mvx.RegisterSingleton<IMvxTargetBindingFactoryRegistry>(registry);
-			MvxBindingEngine.RegisterValueConverters(GetType().Assembly, Mvx.Resolve<IMvxApplication>().GetType().Assembly);
+			MvxBindingEngine.RegisterValueConverters(GetType().Assembly, Mvx.Resolve<IMvxApplication>().GetType().Assembly, typeof(MvvmCross.Plugins.Visibility.MvxVisibilityValueConverter).Assembly);
 		}
 
 		protected virtual void FillTargetFactories(IMvxTargetBindingFactoryRegistry registry)

@@ -182,6 +182,18 @@ namespace MvvmCross.Plugins.Visibility
 		protected abstract MvxVisibility Convert(T value, object parameter, CultureInfo culture);
 	}
 
+	/// <summary>"Visibility": true is visible, false collapsed.</summary>
+	public class MvxVisibilityValueConverter : MvxBaseVisibilityValueConverter<bool>
+	{
+		protected override MvxVisibility Convert(bool value, object parameter, CultureInfo culture) => value ? MvxVisibility.Visible : MvxVisibility.Collapsed;
+	}
+
+	/// <summary>"InvertedVisibility": false is visible, true collapsed.</summary>
+	public class MvxInvertedVisibilityValueConverter : MvxBaseVisibilityValueConverter<bool>
+	{
+		protected override MvxVisibility Convert(bool value, object parameter, CultureInfo culture) => value ? MvxVisibility.Collapsed : MvxVisibility.Visible;
+	}
+
 	public class PluginLoader : IMvxPluginLoader
 	{
 		public void EnsureLoaded()

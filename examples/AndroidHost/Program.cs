@@ -1,0 +1,234 @@
+// The start of the app on this machine: does Android's part and no more. It launches VelvoViaApplication and its
+// MainLauncher activity as the launcher does, then is the device's screen and touch: it reads commands from
+// standard input, waits until the UI thread is idle, and prints the screen after each.
+// With --server it also runs the server stand-in on VELVOVIA_SERVER.
+using System;
+using System.Collections.Generic;
+using System.Globalization;
+using System.Linq;
+using System.Text;
+using Android;
+using Android.App;
+using Android.Content;
+using Android.Gms.Maps;
+using Android.Support.V4.App;
+using Android.Views;
+using Android.Widget;
+using ModernHttpClient;
+using VelvoVia.Droid;
+
+public static class AndroidHost
+{
+	const string Help = "commands: tap ID [ROW] | tap notification [N] | type ID TEXT | back | dialog BUTTON | gps LAT LON | gps off|on | net off|on | marker ID | map LAT LON | time HH:MM | push KEY=VALUE... | screen | quit";
+
+	public static void Main(string[] args)
+	{
+		if (args.Contains("--server"))
+			TrafficServer.Create(NativeMessageHandler.Server.ToString().TrimEnd('/')).StartAsync().Wait();
+		Console.WriteLine(Start());
+		string line;
+		while ((line = Console.ReadLine()) != null && line.Trim() != "quit")
+		{
+			if (line.Trim().Length > 0)
+				Console.WriteLine("> " + line.Trim() + "\n" + Command(line.Trim()));
+		}
+	}
+
+	/// <summary>Launches the app as the launcher does; the first screen.</summary>
+	public static string Start()
+	{
+		Device.Launch(typeof(VelvoViaApplication).Assembly);
+		Device.WaitForIdle();
+		return Screen();
+	}
+
+	/// <summary>Runs a console command; the screen once the UI thread is idle.</summary>
+	public static string Command(string line)
+	{
+		var error = "";
+		try
+		{
+			Run(line);
+		}
+		catch (Exception e)
+		{
+			error = "! " + e.Message + "\n";
+		}
+		Device.WaitForIdle();
+		return error + Screen();
+	}
+
+	static void Run(string line)
+	{
+		var words = line.Split(' ', StringSplitOptions.RemoveEmptyEntries);
+		string Rest(int from) => string.Join(" ", words.Skip(from));
+		switch (words[0])
+		{
+			case "tap" when words.Length > 1 && words[1] == "notification":
+				Device.Notifications[words.Length > 2 ? int.Parse(words[2]) : Device.Notifications.Count - 1].Tap();
+				break;
+			case "tap":
+				Device.RunOnUiThreadAndWait(() =>
+				{
+					var view = Find(words[1]);
+					if (words.Length > 2 && view is AdapterView list)
+						list.PerformItemClick(list.GetChildAt(int.Parse(words[2])), int.Parse(words[2]), int.Parse(words[2]));
+					else
+						view.PerformClick();
+				});
+				break;
+			case "type":
+				Device.RunOnUiThreadAndWait(() =>
+				{
+					var view = (TextView)Find(words[1]);
+					view.RequestFocus();
+					view.Text = Rest(2);
+				});
+				break;
+			case "back":
+				Device.Back();
+				break;
+			case "dialog":
+				Device.RunOnUiThreadAndWait(() => ((AlertDialog)Device.TopDialog ?? throw new InvalidOperationException("no dialog")).Click(Rest(1)));
+				break;
+			case "time":
+				var time = TimeSpan.ParseExact(words[1], @"hh\:mm", CultureInfo.InvariantCulture);
+				Device.RunOnUiThreadAndWait(() =>
+				{
+					var picker = Device.TopDialog as TimePickerDialog ?? throw new InvalidOperationException("no time picker");
+					picker.UpdateTime(time.Hours, time.Minutes);
+					picker.Click(DialogButtonType.Positive);
+				});
+				break;
+			case "gps" when words[1] == "off" || words[1] == "on":
+				Device.GpsOn = words[1] == "on";
+				break;
+			case "gps":
+				Device.SetPosition(double.Parse(words[1], CultureInfo.InvariantCulture), double.Parse(words[2], CultureInfo.InvariantCulture));
+				break;
+			case "net":
+				Device.NetworkOn = words[1] == "on";
+				break;
+			case "marker":
+				Device.RunOnUiThreadAndWait(() => Map().TapMarker(words[1]));
+				break;
+			case "map":
+				Device.RunOnUiThreadAndWait(() => Map().DragTo(double.Parse(words[1], CultureInfo.InvariantCulture), double.Parse(words[2], CultureInfo.InvariantCulture)));
+				break;
+			case "push":
+				Device.Push(words.Skip(1).Select(w => w.Split('=', 2)).ToDictionary(p => p[0], p => p.Length > 1 ? p[1] : ""));
+				break;
+			case "screen":
+				break;
+			default:
+				throw new ArgumentException(Help);
+		}
+	}
+
+	static View Root => Device.TopActivity?.Window.DecorView;
+
+	/// <summary>A visible view of the top activity by its id's name.</summary>
+	static View Find(string id)
+	{
+		var found = Views(Root).FirstOrDefault(v => v.IsShown && Name(v) == id);
+		return found ?? throw new ArgumentException("no visible view " + id);
+	}
+
+	static GoogleMap Map() => (Views(Root).OfType<MapView>().FirstOrDefault(v => v.IsShown) ?? throw new InvalidOperationException("no map")).Map;
+
+	static IEnumerable<View> Views(View view)
+	{
+		if (view == null)
+			yield break;
+		yield return view;
+		if (view is ViewGroup group && !(view is AdapterView))
+			for (var i = 0; i < group.ChildCount; i++)
+				foreach (var child in Views(group.GetChildAt(i)))
+					yield return child;
+	}
+
+	static string Name(View view)
+	{
+		try
+		{
+			return view.Id == 0 ? null : view.Resources.GetResourceEntryName(view.Id);
+		}
+		catch (Exception)
+		{
+			return null;
+		}
+	}
+
+	static string Describe(View view) => Describe1(view)?.Replace("\n", " ").Trim();
+
+	static string Describe1(View view)
+	{
+		switch (view)
+		{
+			case CompoundButton check:
+				return (check.Checked ? "[x] " : "[ ] ") + check.Text;
+			case EditText edit:
+				return "[" + edit.Text + "]" + (string.IsNullOrEmpty(edit.Text) && !string.IsNullOrEmpty(edit.Hint) ? " (" + edit.Hint + ")" : "");
+			case TextView text:
+				return text.Text;
+			case ImageView image when image.Drawable != null:
+				return "(image)";
+			case ProgressBar _:
+				return "(busy)";
+			default:
+				return null;
+		}
+	}
+
+	/// <summary>The top activity and its fragment, the visible views by id with their text or state, list rows, map, dialogs, toasts, notifications and other apps' screens.</summary>
+	public static string Screen()
+	{
+		return Device.RunOnUiThreadAndWait(() =>
+		{
+			var text = new StringBuilder();
+			var activity = Device.TopActivity;
+			var fragment = (activity as FragmentActivity)?.SupportFragmentManager.FindFragmentById(activity.Resources.GetIdentifier("content_frame", "id", activity.PackageName));
+			text.AppendLine("== " + (activity?.GetType().Name ?? "(no activity)") + (fragment != null ? " / " + fragment.GetType().Name : ""));
+			foreach (var view in Views(Root).Where(v => v.IsShown))
+			{
+				var name = Name(view);
+				if (view is AdapterView list)
+				{
+					text.AppendLine($"  {name}:");
+					for (var i = 0; i < list.ChildCount; i++)
+						text.AppendLine($"    {i}) " + string.Join(" | ", Views(list.GetChildAt(i)).Where(v => v.IsShown).Select(Describe).Where(d => !string.IsNullOrEmpty(d))));
+				}
+				else if (view is MapView map)
+				{
+					var camera = map.Map.CameraPosition.Target;
+					text.AppendLine($"  {name}: camera {camera.Latitude:0.####},{camera.Longitude:0.####}, {map.Map.Polylines.Count} tracks");
+					foreach (var marker in map.Map.Markers.Where(m => m.Visible))
+						text.AppendLine($"    marker {marker.Id} {marker.Position.Latitude:0.####},{marker.Position.Longitude:0.####} {marker.Title?.Replace("\n", " ")}");
+				}
+				else if (!(view.Parent is AdapterView))
+				{
+					var state = Describe(view);
+					if (name != null && (state != null || view.HasOnClickListeners) || !string.IsNullOrEmpty(state) && !(state.StartsWith("(")))
+						text.AppendLine($"  {name ?? "-"}: {state}");
+				}
+			}
+			foreach (var dialog in Device.Dialogs.ToList())
+				text.AppendLine($"  dialog \"{dialog.Title}\": {(dialog as AlertDialog)?.Message} [{string.Join("] [", (dialog as AlertDialog)?.Buttons.Values ?? new string[0])}]");
+			foreach (var toast in Device.Toasts)
+				text.AppendLine("  toast: " + toast);
+			Device.Toasts.Clear();
+			for (var i = 0; i < Device.Notifications.Count; i++)
+				text.AppendLine($"  notification {i}: {Device.Notifications[i].Title}: {Device.Notifications[i].Text}");
+			lock (Device.Crashes)
+			{
+				foreach (var crash in Device.Crashes)
+					text.AppendLine("  crash: " + crash.Message);
+				Device.Crashes.Clear();
+			}
+			foreach (var intent in Device.ExternalIntents)
+				text.AppendLine($"  other app: {intent.Action} {intent.Data}");
+			Device.ExternalIntents.Clear();
+			return text.ToString().TrimEnd();
+		});
+	}
+}

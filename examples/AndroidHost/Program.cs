@@ -1,7 +1,8 @@
 // The start of the app on this machine: does Android's part and no more. It launches VelvoViaApplication and its
 // MainLauncher activity as the launcher does, then is the device's screen and touch: it reads commands from
 // standard input, waits until the UI thread is idle, and prints the screen after each.
-// With --server it also runs the server stand-in on VELVOVIA_SERVER.
+// With --server it also runs the server stand-in on VELVOVIA_SERVER; other arguments are device commands run
+// before the start, e.g. "gps off".
 using System;
 using System.Collections.Generic;
 using System.Globalization;
@@ -19,18 +20,23 @@ using VelvoVia.Droid;
 
 public static class AndroidHost
 {
-	const string Help = "commands: tap ID [ROW] | tap notification [N] | type ID TEXT | back | dialog BUTTON | gps LAT LON | gps off|on | net off|on | marker ID | map LAT LON | time HH:MM | push KEY=VALUE... | screen | quit";
+	const string Help = "commands: tap ID [ROW] | tap notification [N] | type ID TEXT | back | dialog BUTTON | gps LAT LON | gps off|on | net off|on | play off|on | marker ID | map LAT LON | time HH:MM | push KEY=VALUE... | screen | quit";
 
 	public static void Main(string[] args)
 	{
 		if (args.Contains("--server"))
 			TrafficServer.Create(NativeMessageHandler.Server.ToString().TrimEnd('/')).StartAsync().Wait();
+		// the other arguments are device commands done before the app starts ("gps off", "net off", "gps LAT LON")
+		foreach (var command in args.Where(a => a != "--server"))
+			Run(command);
 		Console.WriteLine(Start());
 		string line;
 		while ((line = Console.ReadLine()) != null && line.Trim() != "quit")
 		{
-			if (line.Trim().Length > 0)
-				Console.WriteLine("> " + line.Trim() + "\n" + Command(line.Trim()));
+			if (line.Trim().Length == 0)
+				continue;
+			Console.WriteLine("> " + line.Trim());
+			Console.WriteLine(Command(line.Trim()));
 		}
 	}
 
@@ -108,6 +114,9 @@ public static class AndroidHost
 				break;
 			case "net":
 				Device.NetworkOn = words[1] == "on";
+				break;
+			case "play":
+				Device.PlayServicesOn = words[1] == "on";
 				break;
 			case "marker":
 				Device.RunOnUiThreadAndWait(() => Map().TapMarker(words[1]));

@@ -83,6 +83,9 @@ namespace Android
 
 		public static (double Latitude, double Longitude) Position { get; private set; } = Vienna;
 
+		/// <summary>Google Play services installed and up to date.</summary>
+		public static bool PlayServicesOn { get; set; } = true;
+
 		/// <summary>Texts of the toasts shown, oldest first.</summary>
 		public static List<string> Toasts { get; } = new List<string>();
 
@@ -183,6 +186,7 @@ namespace Android
 				Android.Gms.Analytics.GoogleAnalytics.Hits.Clear();
 			gpsOn = true;
 			NetworkOn = true;
+			PlayServicesOn = true;
 			Position = Vienna;
 		}
 
@@ -262,7 +266,7 @@ namespace Android
 
 		/// <summary>
 		/// Returns true once nothing is queued for or running on the UI thread, no background work runs and no
-		/// HTTP request is in flight, and that has held for SettleMilliseconds (so that an await that comes back
+		/// HTTP request is in flight (from the app's network stack on), and that has held for SettleMilliseconds (so that an await that comes back
 		/// to the UI thread is seen); timers (Task.Delay) don't count. False when the timeout (default 30 s) passes.
 		/// </summary>
 		public static bool WaitForIdle(TimeSpan? timeout = null)
@@ -275,7 +279,7 @@ namespace Android
 				while (true)
 				{
 					var now = Environment.TickCount64;
-					var busy = queue.Count > 0 || running || background > 0 || requests > 0;
+					var busy = queue.Count > 0 || running || background > 0 || requests > 0 || ModernHttpClient.NativeMessageHandler.InFlight > 0;
 					var quiet = now - lastBusy;
 					if (!busy && quiet >= SettleMilliseconds)
 						return true;

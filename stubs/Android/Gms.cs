@@ -21,6 +21,7 @@ namespace Android.Gms.Common
 	public class ConnectionResult : Java.Lang.Object
 	{
 		public const int Success = 0;
+		public const int ServiceMissing = 1;
 
 		public int ErrorCode { get; }
 		public bool HasResolution => false;
@@ -33,7 +34,7 @@ namespace Android.Gms.Common
 
 	public static class GooglePlayServicesUtil
 	{
-		public static int IsGooglePlayServicesAvailable(Context context) => ConnectionResult.Success;
+		public static int IsGooglePlayServicesAvailable(Context context) => Device.PlayServicesOn ? ConnectionResult.Success : ConnectionResult.ServiceMissing;
 
 		public static bool IsUserRecoverableError(int errorCode) => false;
 

@@ -17,13 +17,24 @@ namespace ModernHttpClient
 		/// <summary>The phone's connection; the device stand-in switches it.</summary>
 		public static bool Connected = true;
 
-		protected override Task<HttpResponseMessage> SendAsync(HttpRequestMessage request, CancellationToken cancellationToken)
+		/// <summary>Requests on their way, from the app's call until the response.</summary>
+		public static int InFlight;
+
+		protected override async Task<HttpResponseMessage> SendAsync(HttpRequestMessage request, CancellationToken cancellationToken)
 		{
 			if (!Connected)
 				throw new HttpRequestException("No network connection");
 			if (Array.IndexOf(RedirectedHosts, request.RequestUri.Host) >= 0)
 				request.RequestUri = new UriBuilder(request.RequestUri) { Scheme = Server.Scheme, Host = Server.Host, Port = Server.Port }.Uri;
-			return base.SendAsync(request, cancellationToken);
+			Interlocked.Increment(ref InFlight);
+			try
+			{
+				return await base.SendAsync(request, cancellationToken);
+			}
+			finally
+			{
+				Interlocked.Decrement(ref InFlight);
+			}
 		}
 	}
 }

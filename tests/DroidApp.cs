@@ -1,5 +1,6 @@
 using System;
 using System.IO;
+using System.Text.RegularExpressions;
 using Android;
 using MvvmCross.Droid.Platform;
 using MvvmCross.Droid.Views;
@@ -27,6 +28,13 @@ namespace VelvoVia.Tests
 		}
 
 		public static string Command(string line) => AndroidHost.Command(line);
+
+		/// <summary>The id of the map marker whose title starts so.</summary>
+		public static string Marker(string screen, string title) => Regex.Match(screen, @"marker (m\d+) \S+ " + Regex.Escape(title)).Groups[1].Value;
+
+		/// <summary>The top activity's view by its id's name, read on the UI thread.</summary>
+		public static T Read<T, TView>(string id, Func<TView, T> read) where TView : Android.Views.View =>
+			Device.RunOnUiThreadAndWait(() => read(Device.TopActivity.FindViewById<TView>(Device.TopActivity.Resources.GetIdentifier(id, "id", null))));
 
 		/// <summary>The commands in turn; the last screen.</summary>
 		public static string Commands(params string[] lines)

@@ -68,7 +68,7 @@ namespace VelvoVia.Tests
 			var voted = await api.UpdateIncident(added, 1);
 			Assert.Equal(added.Score + 1, voted.Score);
 			Assert.True(voted.UserHasVoted);
-			Assert.Null(await api.UpdateIncident(added, -1));
+			await Assert.ThrowsAsync<System.Net.Http.HttpRequestException>(() => api.UpdateIncident(added, -1));
 		}
 
 		[Fact]

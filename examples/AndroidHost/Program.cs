@@ -143,7 +143,7 @@ public static class AndroidHost
 		return found ?? throw new ArgumentException("no visible view " + id);
 	}
 
-	static GoogleMap Map() => (Views(Root).OfType<MapView>().FirstOrDefault(v => v.IsShown) ?? throw new InvalidOperationException("no map")).Map;
+	public static GoogleMap Map() => (Views(Root).OfType<MapView>().FirstOrDefault(v => v.IsShown) ?? throw new InvalidOperationException("no map")).Map;
 
 	static IEnumerable<View> Views(View view)
 	{
@@ -181,7 +181,7 @@ public static class AndroidHost
 			case TextView text:
 				return text.Text;
 			case ImageView image when image.Drawable != null:
-				return "(image)";
+				return "(" + (image.Drawable.ResourceId != 0 ? image.Resources.GetResourceEntryName(image.Drawable.ResourceId) : "image") + ")";
 			case ProgressBar _:
 				return "(busy)";
 			default:

@@ -311,7 +311,12 @@ public static class TrafficServer
 		{
 			var p = await Read<Point>(r);
 			if (p == null) return Err(400, "Invalid data.");
-			lock (s) s.Positions.Add(p);
+			lock (s)
+			{
+				s.Positions.Add(p);
+				// a position of a user who is recording (status 1) goes on that route
+				s.Routes.LastOrDefault(rt => rt.User == p.UniqueUser && rt.Status == 1)?.Points.Add(p);
+			}
 			return Success("Location saved.", 201);
 		});
 		foreach (var kind in new[] { "gcm", "apns" })

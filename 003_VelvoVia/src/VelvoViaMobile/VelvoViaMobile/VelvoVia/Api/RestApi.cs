@@ -105,8 +105,9 @@ namespace VelvoVia.Api
 
 		public async Task<TrafficIncident> UpdateIncident(TrafficIncident incident, int vote)
 		{
+			// IncidentManager.VoteIncident keeps the incident when the vote fails
 			var updated = await service.GetAsync<IncidentDto>(api => api.UpdateIncident(incident.Id, vote > 0 ? "up" : "down"));
-			return updated == null ? null : new TrafficIncident(updated);
+			return new TrafficIncident(updated ?? throw new System.Net.Http.HttpRequestException("The vote was not accepted"));
 		}
 
 		public Task<List<NewRouteDto>> GetRoutes() => service.GetAsync<List<NewRouteDto>>(api => api.GetRoutes());

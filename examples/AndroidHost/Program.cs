@@ -20,7 +20,7 @@ using VelvoVia.Droid;
 
 public static class AndroidHost
 {
-	const string Help = "commands: tap ID [ROW] | tap notification [N] | type ID TEXT | back | dialog BUTTON | gps LAT LON | gps off|on | net off|on | play off|on | marker ID | map LAT LON | time HH:MM | push KEY=VALUE... | screen | quit";
+	const string Help = "commands: tap ID [ROW] (a list's row, or a view in it) | tap notification [N] | type ID TEXT | back | dialog BUTTON | gps LAT LON | gps off|on | net off|on | play off|on | marker ID | map LAT LON | time HH:MM | push KEY=VALUE... | screen | quit";
 
 	public static void Main(string[] args)
 	{
@@ -76,9 +76,10 @@ public static class AndroidHost
 			case "tap":
 				Device.RunOnUiThreadAndWait(() =>
 				{
-					var view = Find(words[1]);
-					if (words.Length > 2 && view is AdapterView list)
-						list.PerformItemClick(list.GetChildAt(int.Parse(words[2])), int.Parse(words[2]), int.Parse(words[2]));
+					var row = words.Length > 2 ? int.Parse(words[2]) : -1;
+					var view = row < 0 ? Find(words[1]) : Views(Root).FirstOrDefault(v => v.IsShown && Name(v) == words[1]) ?? InRow(words[1], row);
+					if (view is AdapterView list)
+						list.PerformItemClick(list.GetChildAt(row), row, row);
 					else
 						view.PerformClick();
 				});
@@ -142,6 +143,11 @@ public static class AndroidHost
 		var found = Views(Root).FirstOrDefault(v => v.IsShown && Name(v) == id);
 		return found ?? throw new ArgumentException("no visible view " + id);
 	}
+
+	/// <summary>A view by its id's name in a row of a visible list.</summary>
+	static View InRow(string id, int row) =>
+		Views(Root).OfType<AdapterView>().Where(l => l.IsShown && row < l.ChildCount).SelectMany(l => Views(l.GetChildAt(row))).FirstOrDefault(v => Name(v) == id)
+		?? throw new ArgumentException($"no {id} in row {row}");
 
 	public static GoogleMap Map() => (Views(Root).OfType<MapView>().FirstOrDefault(v => v.IsShown) ?? throw new InvalidOperationException("no map")).Map;
 
@@ -235,7 +241,7 @@ public static class AndroidHost
 				Device.Crashes.Clear();
 			}
 			foreach (var intent in Device.ExternalIntents)
-				text.AppendLine($"  other app: {intent.Action} {intent.Data}");
+				text.AppendLine($"  other app: {intent.Action} {intent.Data} {intent.Extras}".TrimEnd());
 			Device.ExternalIntents.Clear();
 			return text.ToString().TrimEnd();
 		});

@@ -78,11 +78,11 @@ namespace VelvoVia.ViewModel
 
 			cameraToken = messenger.Subscribe<CountryChangedMessage> ((msg) => SetEmptyLayout());
 
+			ReloadCameras ().Forget ();
+
 			SmallAreaText = RadiusToString (CamerasRadius.Small);
 			MediumAreaText = RadiusToString (CamerasRadius.Medium);
 			LargeAreaText = RadiusToString (CamerasRadius.Large);
-
-			ReloadCameras ().Forget ();
 		}
 
 		public SmartCollection<TrafficIncident> Cameras { get; private set; } = new SmartCollection<TrafficIncident>();
@@ -112,6 +112,7 @@ namespace VelvoVia.ViewModel
 					Catalog.GetString("There are no cameras in your vicinity").ToUpper() :
 					Catalog.GetString("There are no cameras available in your country").ToUpper();
 			}
+			RaisePropertyChanged(() => CameraListEmptyText);
 		}
 
 		private async Task ReloadCameras()

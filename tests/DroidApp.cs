@@ -1,9 +1,9 @@
 using System;
 using System.IO;
+using System.Reflection;
 using System.Text.RegularExpressions;
 using Android;
 using MvvmCross.Droid.Platform;
-using MvvmCross.Droid.Views;
 using VelvoVia.Droid;
 
 namespace VelvoVia.Tests
@@ -21,9 +21,11 @@ namespace VelvoVia.Tests
 			foreach (var command in before)
 				AndroidHost.Command(command);
 			MvxAndroidSetupSingleton.Reset();
-			MvxSplashScreenActivity.Reset();
 			SideMenuDroid.ViewModelTypeToFragment.Clear();
 			VelvoViaAppStart.firstStart = true;
+			VelvoViaAppStart.LastPushData = GcmIntentService.LastNotificationData = null;
+			foreach (var count in new[] { "resumed", "stopped" })
+				typeof(VelvoViaLifecycleHandler).GetField(count, BindingFlags.NonPublic | BindingFlags.Static).SetValue(null, 0);
 			return AndroidHost.Start();
 		}
 

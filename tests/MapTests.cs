@@ -30,7 +30,7 @@ namespace VelvoVia.Tests
 		}
 
 		/// <summary>Records a trip along the moves and stops it: Route edit.</summary>
-		static string RecordTrip(params string[] moves)
+		internal static string RecordTrip(params string[] moves)
 		{
 			DroidApp.Commands("tap rightCommand", "tap popupButton");
 			foreach (var move in moves)

@@ -273,7 +273,14 @@ namespace Android.Gms.Maps
 
 		public GoogleMap Map => map ?? (map = new GoogleMap());
 
-		public void GetMapAsync(IOnMapReadyCallback callback) => Post(() => callback.OnMapReady(Map));
+		bool destroyed;
+
+		/// <summary>OnMapReady on the UI thread, unless the view is destroyed by then.</summary>
+		public void GetMapAsync(IOnMapReadyCallback callback) => Post(() =>
+		{
+			if (!destroyed)
+				callback.OnMapReady(Map);
+		});
 
 		public void OnCreate(Bundle savedInstanceState)
 		{
@@ -289,6 +296,7 @@ namespace Android.Gms.Maps
 
 		public void OnDestroy()
 		{
+			destroyed = true;
 		}
 
 		public void OnLowMemory()

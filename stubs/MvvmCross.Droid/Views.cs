@@ -75,11 +75,11 @@ namespace MvvmCross.Droid.Views
 		}
 	}
 
-	/// <summary>Runs the app's Setup once, then hands over to the app start.</summary>
+	/// <summary>Runs the app's Setup once per process; each splash screen then hands over to the app start.</summary>
 	public abstract class MvxSplashScreenActivity : Activity
 	{
 		readonly int resourceId;
-		static bool triggered;
+		bool triggered;
 
 		protected MvxSplashScreenActivity(int resourceId)
 		{
@@ -105,12 +105,6 @@ namespace MvvmCross.Droid.Views
 		protected virtual void TriggerFirstNavigate()
 		{
 			Mvx.Resolve<IMvxAppStart>().Start();
-		}
-
-		/// <summary>A new process: the next splash screen triggers the start again.</summary>
-		public static void Reset()
-		{
-			triggered = false;
 		}
 	}
 

@@ -36,6 +36,7 @@ namespace VelvoVia.Droid
 
 		protected override void TriggerFirstNavigate()
 		{
+			VelvoViaAppStart.LastPushData = GcmIntentService.LastNotificationData;
 			Mvx.Resolve<IMvxAppStart>().Start();
 			GcmIntentService.ResetNotificationInfoAsync().Forget();
 	    }

@@ -6,6 +6,7 @@ using MvvmCross.Platform;
 using MvvmCross.Platform.Droid.Platform;
 using MvvmCross.Droid.Views;
 using MvvmCross.Core.ViewModels;
+using Android.App;
 using Android.Graphics;
 
 namespace VelvoVia.Droid
@@ -20,6 +21,7 @@ namespace VelvoVia.Droid
 
 		System.Type sidemenuType;
 		bool first = true;
+		MvxViewModelRequest pendingRequest;
 
 		public override void Show(MvxViewModelRequest request)
 		{
@@ -29,8 +31,11 @@ namespace VelvoVia.Droid
 			}
 			else if(SideMenuDroid.ViewModelTypeToFragment.ContainsKey(request.ViewModelType))
 			{
+				// a main screen on its way out hands the request to the next one (a push opening its route)
+				if (((Activity)Mvx.Resolve<IMainFragmentHost> ()).IsFinishing) { pendingRequest = request; return; }
 				Mvx.Resolve<IMainFragmentHost> ().ShowFragment (request, !first);	
 				first = false;
+				if (pendingRequest != null) { request = pendingRequest; pendingRequest = null; Show (request); }
 			}
 			else 
 			{

@@ -23,7 +23,7 @@ namespace VelvoVia.Droid
             var type = PushNotificationType.RouteEvent;
             var text = bundle.GetString("message");
 
-            return new PushNotificationData() {Type = type, Text = text}; 
+            return new PushNotificationData() {Type = type, Text = text, RouteId = Convert.ToInt32(bundle.GetString("route_id"))}; 
         }
     }
     public class GcmRegistrationHandler
@@ -238,6 +238,7 @@ namespace VelvoVia.Droid
         {
             await semaphore.WaitAsync();
             pendingMessageCount = 0;
+            LastNotificationData = null;
             ResetInbox();
             NotificationManager notificationManager = Android.App.Application.Context.GetSystemService(Context.NotificationService) as NotificationManager;
             notificationManager.Cancel(notificationId);

@@ -822,6 +822,13 @@ namespace Android.Gms.Ads
 		public AdSize AdSize { get; set; }
 		public string AdUnitId { get; set; }
 
-		public void LoadAd(AdRequest request) => Post(() => AdListener?.OnAdFailedToLoad(AdRequest.ErrorCodeNoFill));
+		/// <summary>The last banner asked for; it never fills.</summary>
+		public AdRequest Request { get; private set; }
+
+		public void LoadAd(AdRequest request)
+		{
+			Request = request;
+			Post(() => AdListener?.OnAdFailedToLoad(AdRequest.ErrorCodeNoFill));
+		}
 	}
 }

@@ -4,15 +4,17 @@ using MvvmCross.Core.ViewModels;
 using Vernacular;
 using MvvmCross.Platform;
 using MvvmCross.Platform.Platform;
+using VelvoVia.Core;
 
 namespace VelvoVia.ViewModel
 {
     public class ShopViewModel : BaseViewModel
     {
-		public ShopViewModel(LocalUserManager userManager)
+		public ShopViewModel(LocalUserManager userManager, IPurchasingService purchasing)
         {
-            PurchaseNoAdsCommand = new MvxCommand(() => { });
-            RestoreCommand = new MvxCommand(() => { });
+            PurchaseNoAdsCommand = new MvxCommand(async () => PurchaseNoAdsVisible = !await purchasing.PurchaseNoAds());
+            RestoreCommand = new MvxCommand(async () => PurchaseNoAdsVisible = !await purchasing.RestorePurchases());
+            purchaseNoAdsVisible = !purchasing.NoAdsPurchased;
 			HeaderText = Catalog.GetString("Shop");
 			HeaderIcon = CommonStyleGuide.HeaderIconHamburger;
 			HeaderCommand = new MvxCommand(() => ShowViewModel<SideMenu>());

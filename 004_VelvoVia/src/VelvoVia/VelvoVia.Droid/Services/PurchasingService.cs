@@ -1,4 +1,8 @@
+using System.Linq;
+using System.Threading.Tasks;
 using Android.App;
+using Plugin.InAppBilling;
+using VelvoVia.Core;
 using Android.Content;
 using Android.OS;
 using Android.Views;
@@ -19,11 +23,26 @@ using Common;
 
 namespace VelvoVia.Droid
 {
-	public class PurchasingService
+	[MvvmDroidLazySingletonWithInterface]
+	public class PurchasingService : IPurchasingService
 	{		
+		const string NoAdsProductId = "remove_ads";
+
 		public PurchasingService ()
 		{
 
+		}
+
+		public bool NoAdsPurchased { get; private set; }
+
+		public async Task<bool> PurchaseNoAds ()
+		{
+			return NoAdsPurchased |= await CrossInAppBilling.Current.PurchaseAsync (NoAdsProductId) != null;
+		}
+
+		public async Task<bool> RestorePurchases ()
+		{
+			return NoAdsPurchased |= (await CrossInAppBilling.Current.GetPurchasesAsync ()).Any (p => p.ProductId == NoAdsProductId);
 		}
 	}
 }

@@ -60,6 +60,11 @@ namespace VelvoVia.Droid
                 if (av == null) { return false;} else {
                     av.AdListener = new MyAdListener(av);
                 }
+                if (Mvx.Resolve<VelvoVia.Core.IPurchasingService>().NoAdsPurchased)
+                {
+                    av.Visibility = ViewStates.Gone;
+                    return false;
+                }
 
                 var r = new AdRequest.Builder();
                 av.LoadAd(r.Build());

@@ -25,6 +25,8 @@ namespace VelvoVia.Tests
 			DroidApp.Start();
 			DroidApp.Command("tap textView1");
 			StartTests.Login(await StartTests.Account());
+			var registration = System.IO.Path.Combine(Device.Folder, "shared_prefs", GcmRegistrationHandler.appPreferencesNameString + ".json");
+			await TestApp.Until(() => System.IO.File.Exists(registration) && System.IO.File.ReadAllText(registration).Contains("registration_id"));
 			MapTests.RecordTrip("48.2090 16.3730", "48.2100 16.3760");
 			DroidApp.Commands("type routeName Work", "tap leftCommand");
 			var route = (await Mvx.Resolve<IRestApi>().GetRoutes()).Single();

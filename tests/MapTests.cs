@@ -45,8 +45,12 @@ namespace VelvoVia.Tests
 			var screen = StartOnMap();
 			Assert.Contains("Parkgarage Freyung", screen);
 			await new RestApi().AddIncident(new Common.Coordinate(48.2090, 16.3700), TrafficIncidentType.Closed, "Ring closed", false);
-			Device.RunOnUiThreadAndWait(() => Mvx.Resolve<IMvxMessenger>().Publish(new RefreshMvxMessage(this, RefreshTick.Huge)));
-			screen = DroidApp.Command("screen");
+			// the Refresher's ticks poll again (a tick during a poll is skipped)
+			for (var i = 0; i < 20 && !screen.Contains("Ring closed"); i++)
+			{
+				Device.RunOnUiThreadAndWait(() => Mvx.Resolve<IMvxMessenger>().Publish(new RefreshMvxMessage(this, RefreshTick.Huge)));
+				screen = DroidApp.Command("screen");
+			}
 			Assert.Contains("Ring closed", screen);
 
 			screen = DroidApp.Command("marker " + DroidApp.Marker(screen, "Slow traffic on the Ring"));

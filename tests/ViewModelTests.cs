@@ -202,8 +202,12 @@ namespace VelvoVia.Tests
 			await TestApp.Until(() => app.Alerts.Any(a => a.MessageTitle == "Thank you!"));
 
 			Assert.Equal(MapViewState.Normal, map.CurrentViewState);
-			Mvx.Resolve<IMvxMessenger>().Publish(new RefreshMvxMessage(this, RefreshTick.Huge));
-			await TestApp.Until(() => map.Incidents.Any(i => i.Type == TrafficIncidentType.Roadworks));
+			// the Refresher's ticks poll again (a tick during a poll is skipped)
+			await TestApp.Until(() =>
+			{
+				Mvx.Resolve<IMvxMessenger>().Publish(new RefreshMvxMessage(this, RefreshTick.Huge));
+				return map.Incidents.Any(i => i.Type == TrafficIncidentType.Roadworks);
+			});
 		}
 	}
 }

@@ -14,12 +14,13 @@ namespace VelvoVia.Tests
 	public class RestApiTests
 	{
 		static readonly Coordinate Stephansplatz = FakeDevice.Stephansplatz;
+		readonly TestApp app = new TestApp();
 		readonly List<ErrorAppMessage> alerts;
 		readonly IRestApi api;
 
 		public RestApiTests(AppFixture server)
 		{
-			alerts = new TestApp().Alerts;
+			alerts = app.Alerts;
 			api = Mvx.Resolve<IRestApi>();
 		}
 

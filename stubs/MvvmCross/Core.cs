@@ -27,11 +27,6 @@ namespace MvvmCross.Core.ViewModels
 		IDictionary<string, string> Data { get; }
 	}
 
-	public class MvxBundle : IMvxBundle
-	{
-		public IDictionary<string, string> Data { get; } = new Dictionary<string, string>();
-	}
-
 	public static class MvxPropertyNameExtensionMethods
 	{
 		public static string GetPropertyNameFromExpression<T>(this object target, Expression<Func<T>> expression)

@@ -75,11 +75,6 @@ namespace MvvmCross.Platform
 			lock (resolvers) resolvers[type] = lazyCreator;
 		}
 
-		public static void RegisterType<TFrom, TTo>() where TFrom : class where TTo : class, TFrom
-		{
-			lock (resolvers) resolvers[typeof(TFrom)] = () => IocConstruct(typeof(TTo));
-		}
-
 		public static void ConstructAndRegisterSingleton<TInterface, TType>() where TInterface : class where TType : class, TInterface
 		{
 			RegisterSingleton(typeof(TInterface), IocConstruct(typeof(TType)));

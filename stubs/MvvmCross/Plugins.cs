@@ -24,12 +24,6 @@ namespace MvvmCross.Plugins.Messenger
 		public object Sender { get; private set; }
 	}
 
-	public enum MvxReference
-	{
-		Weak,
-		Strong
-	}
-
 	/// <summary>Keeps a weak subscription alive; disposing it unsubscribes.</summary>
 	public sealed class MvxSubscriptionToken : IDisposable
 	{
@@ -50,8 +44,8 @@ namespace MvvmCross.Plugins.Messenger
 
 	public interface IMvxMessenger
 	{
-		MvxSubscriptionToken Subscribe<TMessage>(Action<TMessage> deliveryAction, MvxReference reference = MvxReference.Weak) where TMessage : MvxMessage;
-		MvxSubscriptionToken SubscribeOnMainThread<TMessage>(Action<TMessage> deliveryAction, MvxReference reference = MvxReference.Weak) where TMessage : MvxMessage;
+		MvxSubscriptionToken Subscribe<TMessage>(Action<TMessage> deliveryAction) where TMessage : MvxMessage;
+		MvxSubscriptionToken SubscribeOnMainThread<TMessage>(Action<TMessage> deliveryAction) where TMessage : MvxMessage;
 		void Unsubscribe<TMessage>(MvxSubscriptionToken token) where TMessage : MvxMessage;
 		void Publish<TMessage>(TMessage message) where TMessage : MvxMessage;
 	}
@@ -67,29 +61,26 @@ namespace MvvmCross.Plugins.Messenger
 
 		readonly Dictionary<Guid, Subscription> subscriptions = new Dictionary<Guid, Subscription>();
 
-		public MvxSubscriptionToken Subscribe<TMessage>(Action<TMessage> deliveryAction, MvxReference reference = MvxReference.Weak) where TMessage : MvxMessage
+		public MvxSubscriptionToken Subscribe<TMessage>(Action<TMessage> deliveryAction) where TMessage : MvxMessage
 		{
-			return Add(deliveryAction, reference, false);
+			return Add(deliveryAction, false);
 		}
 
-		public MvxSubscriptionToken SubscribeOnMainThread<TMessage>(Action<TMessage> deliveryAction, MvxReference reference = MvxReference.Weak) where TMessage : MvxMessage
+		public MvxSubscriptionToken SubscribeOnMainThread<TMessage>(Action<TMessage> deliveryAction) where TMessage : MvxMessage
 		{
-			return Add(deliveryAction, reference, true);
+			return Add(deliveryAction, true);
 		}
 
-		MvxSubscriptionToken Add<TMessage>(Action<TMessage> deliveryAction, MvxReference reference, bool onMainThread)
+		/// <summary>As in MvvmCross, a subscription lives as long as its token.</summary>
+		MvxSubscriptionToken Add<TMessage>(Action<TMessage> deliveryAction, bool onMainThread)
 		{
 			var id = Guid.NewGuid();
 			var weak = new WeakReference<Action<TMessage>>(deliveryAction);
-			Func<Action<object>> deliver;
-			if (reference == MvxReference.Strong)
-				deliver = () => m => deliveryAction((TMessage)m);
-			else
-				deliver = () =>
-				{
-					Action<TMessage> action;
-					return weak.TryGetTarget(out action) ? m => action((TMessage)m) : (Action<object>)null;
-				};
+			Func<Action<object>> deliver = () =>
+			{
+				Action<TMessage> action;
+				return weak.TryGetTarget(out action) ? m => action((TMessage)m) : (Action<object>)null;
+			};
 			lock (subscriptions)
 				subscriptions[id] = new Subscription { MessageType = typeof(TMessage), OnMainThread = onMainThread, Deliver = deliver };
 			return new MvxSubscriptionToken(id, () => Remove(id), deliveryAction);

@@ -73,7 +73,7 @@ namespace VelvoVia.Tests
 			Assert.Contains("selectEventTitle: SELECT EVENT TYPE", DroidApp.Command("tap leftCommand"));
 			Assert.Contains("leftCommand: Report event", DroidApp.Command("back"));
 			DroidApp.Commands("tap leftCommand", "tap img2");
-			Assert.Contains("leftCommand: Confirm", DroidApp.Command("map 48.2050 16.3626"));
+			Assert.Contains("leftCommand: (ok_icon_small_green) Confirm", DroidApp.Command("map 48.2050 16.3626"));
 			Assert.Contains("dialog \"Thank you!\"", DroidApp.Command("tap leftCommand"));
 
 			var screen = DroidApp.Command("dialog OK");

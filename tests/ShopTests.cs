@@ -1,12 +1,6 @@
-using System;
-using System.Linq;
-using System.Reflection;
-using Android;
 using Android.Gms.Ads;
-using Android.Gms.Analytics;
 using Android.Views;
 using Plugin.InAppBilling;
-using VelvoVia.Droid;
 using Xunit;
 
 namespace VelvoVia.Tests
@@ -47,24 +41,26 @@ namespace VelvoVia.Tests
 		}
 
 		[Fact]
-		public void ScreensAskForBannersAndTheMainScreenSendsHits()
+		public void ScreensAskForBannersTheMainScreenSendsHitsAndACrashEndsTheApp()
 		{
 			DroidApp.Start();
-			DroidApp.Command("tap textView1");
-			foreach (var item in new[] { 0, 2, 3, 4, 6 })
+			var screen = DroidApp.Command("tap textView1");
+			Assert.Contains("analytics: event App started", screen);
+			Assert.Contains("banner asked for: main_screen_adView", screen);
+			foreach (var item in new[] { 2, 3, 4, 6 })
 			{
-				DroidApp.Commands("tap header", $"tap menuList {item}");
+				Assert.Contains("banner asked for: main_screen_adView", DroidApp.Commands("tap header", $"tap menuList {item}"));
 				Assert.NotNull(Banner(out var visibility));
 				Assert.Equal(ViewStates.Gone, visibility);
 			}
 
-			lock (GoogleAnalytics.Hits)
-				Assert.Contains(GoogleAnalytics.Hits, hit => hit.Values.Contains("App started"));
-			var main = Device.Activities.OfType<MainActivity>().Single();
-			typeof(MainActivity).GetMethod("HandleUncaughtException", BindingFlags.NonPublic | BindingFlags.Instance)
-				.Invoke(main, new object[] { this, new UnhandledExceptionEventArgs(new InvalidOperationException("boom"), true) });
-			lock (GoogleAnalytics.Hits)
-				Assert.Contains(GoogleAnalytics.Hits, hit => hit.Values.Any(v => v.Contains("boom")));
+			// a pushed route that the phone does not hold: opening it throws on the UI thread
+			DroidApp.Start();
+			DroidApp.Commands("tap textView1", "back", "push message=Accident route_id=99");
+			screen = DroidApp.Command("tap notification");
+			Assert.Contains("crash: Sequence contains no matching element", screen);
+			Assert.Contains("analytics: exception", screen);
+			Assert.Contains("== (no activity)", screen);
 		}
 	}
 }

@@ -1,6 +1,6 @@
 // The start of the app on this machine: does Android's part and no more. It launches VelvoViaApplication and its
 // MainLauncher activity as the launcher does, then is the device's screen and touch: it reads commands from
-// standard input, waits until the UI thread is idle, and prints the screen after each.
+// standard input, waits until the app is idle, and prints the screen after each.
 // With --server it also runs the server stand-in on VELVOVIA_SERVER; other arguments are device commands run
 // before the start, e.g. "gps off".
 using System;
@@ -8,11 +8,15 @@ using System.Collections.Generic;
 using System.Globalization;
 using System.Linq;
 using System.Text;
+using System.Text.RegularExpressions;
 using Android;
 using Android.App;
 using Android.Content;
+using Android.Gms.Analytics;
 using Android.Gms.Maps;
+using Android.Graphics.Drawables;
 using Android.Support.V4.App;
+using Android.Support.V4.View;
 using Android.Views;
 using Android.Widget;
 using ModernHttpClient;
@@ -20,7 +24,7 @@ using VelvoVia.Droid;
 
 public static class AndroidHost
 {
-	const string Help = "commands: tap ID [ROW] (a list's row, or a view in it) | tap notification [N] | type ID TEXT | back | dialog BUTTON | gps LAT LON | gps off|on | net off|on | play off|on | marker ID | map LAT LON | time HH:MM | push KEY=VALUE... | screen | quit";
+	const string Help = "commands: tap ID [ROW] (a list's row, or a view in it; tap map taps its centre) | tap notification [N] | swipe ID | type ID TEXT | back | dialog BUTTON | gps LAT LON | gps off|on | net off|on | play off|on | marker ID | map LAT LON | time HH:MM | push KEY=VALUE... | screen | quit";
 
 	public static void Main(string[] args)
 	{
@@ -48,7 +52,7 @@ public static class AndroidHost
 		return Screen();
 	}
 
-	/// <summary>Runs a console command; the screen once the UI thread is idle.</summary>
+	/// <summary>Runs a console command; the screen once the app is idle.</summary>
 	public static string Command(string line)
 	{
 		var error = "";
@@ -74,22 +78,33 @@ public static class AndroidHost
 				Device.Notifications[words.Length > 2 ? int.Parse(words[2]) : Device.Notifications.Count - 1].Tap();
 				break;
 			case "tap":
-				Device.RunOnUiThreadAndWait(() =>
+				Touch(() =>
 				{
 					var row = words.Length > 2 ? int.Parse(words[2]) : -1;
 					var view = row < 0 ? Find(words[1]) : Views(Root).FirstOrDefault(v => v.IsShown && Name(v) == words[1]) ?? InRow(words[1], row);
 					if (view is AdapterView list)
-						list.PerformItemClick(list.GetChildAt(row), row, row);
-					else
-						view.PerformClick();
+						return row >= 0 && row < list.ChildCount ? () => list.PerformItemClick(list.GetChildAt(row), row, row) : throw new ArgumentException($"no row {row} in {words[1]}");
+					if (view is MapView map)
+						return () => map.Map.TapMap(map.Map.CameraPosition.Target.Latitude, map.Map.CameraPosition.Target.Longitude);
+					return () => view.PerformClick();
 				});
 				break;
 			case "type":
-				Device.RunOnUiThreadAndWait(() =>
+				Touch(() =>
 				{
 					var view = (TextView)Find(words[1]);
-					view.RequestFocus();
-					view.Text = Rest(2);
+					return () =>
+					{
+						view.RequestFocus();
+						view.Text = Rest(2);
+					};
+				});
+				break;
+			case "swipe":
+				Touch(() =>
+				{
+					var pager = Find(words[1]) as ViewPager ?? throw new ArgumentException(words[1] + " is no view pager");
+					return () => pager.SetCurrentItem(pager.CurrentItem + 1, true);
 				});
 				break;
 			case "back":
@@ -126,7 +141,7 @@ public static class AndroidHost
 				Device.RunOnUiThreadAndWait(() => Map().DragTo(double.Parse(words[1], CultureInfo.InvariantCulture), double.Parse(words[2], CultureInfo.InvariantCulture)));
 				break;
 			case "push":
-				Device.Push(words.Skip(1).Select(w => w.Split('=', 2)).ToDictionary(p => p[0], p => p.Length > 1 ? p[1] : ""));
+				Device.Push(Regex.Matches(Rest(1), "(\\S+?)=(\"[^\"]*\"|\\S*)").ToDictionary(m => m.Groups[1].Value, m => m.Groups[2].Value.Trim('"')));
 				break;
 			case "screen":
 				break;
@@ -134,6 +149,9 @@ public static class AndroidHost
 				throw new ArgumentException(Help);
 		}
 	}
+
+	/// <summary>Finds on the UI thread what the user touches (what isn't there is the user's error); what it does then runs as the app's work, where an exception is a crash.</summary>
+	static void Touch(Func<Action> find) => Device.Post(Device.RunOnUiThreadAndWait(find));
 
 	static View Root => Device.TopActivity?.Window.DecorView;
 
@@ -185,9 +203,9 @@ public static class AndroidHost
 			case EditText edit:
 				return "[" + edit.Text + "]" + (string.IsNullOrEmpty(edit.Text) && !string.IsNullOrEmpty(edit.Hint) ? " (" + edit.Hint + ")" : "");
 			case TextView text:
-				return text.Text;
+				return (text.CompoundDrawables[0] != null ? Drawn(text, text.CompoundDrawables[0]) + " " : "") + text.Text;
 			case ImageView image when image.Drawable != null:
-				return "(" + (image.Drawable.ResourceId != 0 ? image.Resources.GetResourceEntryName(image.Drawable.ResourceId) : "image") + ")";
+				return Drawn(image, image.Drawable);
 			case ProgressBar _:
 				return "(busy)";
 			default:
@@ -195,7 +213,9 @@ public static class AndroidHost
 		}
 	}
 
-	/// <summary>The top activity and its fragment, the visible views by id with their text or state, list rows, map, dialogs, toasts, notifications and other apps' screens.</summary>
+	static string Drawn(View view, Drawable drawable) => "(" + (drawable.ResourceId != 0 ? view.Resources.GetResourceEntryName(drawable.ResourceId) : "image") + ")";
+
+	/// <summary>The top activity and its fragment, the visible views by id with their text or state, list rows, map, dialogs, toasts, notifications, crashes, analytics hits, banners asked for and other apps' screens.</summary>
 	public static string Screen()
 	{
 		return Device.RunOnUiThreadAndWait(() =>
@@ -218,12 +238,12 @@ public static class AndroidHost
 					var camera = map.Map.CameraPosition.Target;
 					text.AppendLine($"  {name}: camera {camera.Latitude:0.####},{camera.Longitude:0.####}, {map.Map.Polylines.Count} tracks");
 					foreach (var marker in map.Map.Markers.Where(m => m.Visible))
-						text.AppendLine($"    marker {marker.Id} {marker.Position.Latitude:0.####},{marker.Position.Longitude:0.####} {marker.Title?.Replace("\n", " ")}");
+						text.AppendLine($"    marker {marker.Id} {marker.Position.Latitude:0.####},{marker.Position.Longitude:0.####} {marker.Title?.Replace("\n", " ")}" + (marker.Icon?.Bitmap?.Texts.Count > 0 ? $" [{string.Join(" ", marker.Icon.Bitmap.Texts)}]" : ""));
 				}
 				else if (!(view.Parent is AdapterView))
 				{
 					var state = Describe(view);
-					if (name != null && (state != null || view.HasOnClickListeners) || !string.IsNullOrEmpty(state) && !(state.StartsWith("(")))
+					if (name != null && (state != null || view.HasOnClickListeners) || !string.IsNullOrEmpty(state) && (!state.StartsWith("(") || view.Parent is View parent && Name(parent) != null))
 						text.AppendLine($"  {name ?? "-"}: {state}");
 				}
 			}
@@ -237,9 +257,18 @@ public static class AndroidHost
 			lock (Device.Crashes)
 			{
 				foreach (var crash in Device.Crashes)
-					text.AppendLine("  crash: " + crash.Message);
+					text.AppendLine("  crash: " + crash.GetBaseException().Message);
 				Device.Crashes.Clear();
 			}
+			lock (GoogleAnalytics.Hits)
+			{
+				foreach (var hit in GoogleAnalytics.Hits)
+					text.AppendLine($"  analytics: {hit["&t"]} {(hit.TryGetValue("&el", out var label) ? label : hit["&exd"].Split('\n')[0])}".TrimEnd());
+				GoogleAnalytics.Hits.Clear();
+			}
+			foreach (var banner in Device.Banners)
+				text.AppendLine("  banner asked for: " + (Name(banner) ?? "-"));
+			Device.Banners.Clear();
 			foreach (var intent in Device.ExternalIntents)
 				text.AppendLine($"  other app: {intent.Action} {intent.Data} {intent.Extras}".TrimEnd());
 			Device.ExternalIntents.Clear();

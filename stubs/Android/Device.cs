@@ -1,6 +1,7 @@
 // Stand-in for the phone itself: its storage folder, GPS, network and position, what its screen shows
-// besides activities (toasts, notifications, dialogs, intents for other apps), and the main thread: one
-// thread running a message loop with its SynchronizationContext installed, as Android's main looper.
+// besides activities (toasts, notifications, dialogs, intents for other apps, banners asked for), and the main
+// thread: one thread running a message loop with its SynchronizationContext installed, as Android's main looper.
+// An exception that escapes the UI thread or a service is a crash: the app's handlers run, then the app ends.
 // A console host or a test drives it: it starts the app (Launch), acts (Back, Push, SetPosition, ...),
 // waits (WaitForIdle) and reads the lists.
 using System;
@@ -9,9 +10,11 @@ using System.Diagnostics.Metrics;
 using System.IO;
 using System.Linq;
 using System.Reflection;
+using System.Runtime.ExceptionServices;
 using System.Threading;
 using Android.App;
 using Android.Content;
+using Android.Views;
 
 namespace Android
 {
@@ -24,14 +27,24 @@ namespace Android
 
 		static readonly object gate = new object();
 		static readonly Queue<Action> queue = new Queue<Action>();
-		static readonly UiContext context = new UiContext();
+		static UiContext context = new UiContext();
 		static readonly MeterListener network = new MeterListener();
 		static Thread uiThread;
 		static bool running;
-		static int background, requests;
+		static int background, requests, working;
 		static long lastBusy;
 		static string folder;
 		static bool gpsOn = true;
+
+		/// <summary>
+		/// Set on the UI thread, so that the work it sets going (awaits, pool threads, timers) carries it in its execution
+		/// context: a pool thread counts as working while it runs such work.
+		/// </summary>
+		static readonly AsyncLocal<object> appWork = new AsyncLocal<object>(change =>
+		{
+			if (change.ThreadContextChanged && !IsUiThread && (change.PreviousValue == null) != (change.CurrentValue == null))
+				Busy(() => working += change.CurrentValue != null ? 1 : -1);
+		});
 
 		static Device()
 		{
@@ -101,7 +114,10 @@ namespace Android
 		/// <summary>The running activities, top (the current one) last.</summary>
 		public static List<Activity> Activities { get; } = new List<Activity>();
 
-		/// <summary>Exceptions that escaped work on the UI thread or of a service (the app would have crashed).</summary>
+		/// <summary>Ad banners asked for (AdView.LoadAd); none fills.</summary>
+		public static List<View> Banners { get; } = new List<View>();
+
+		/// <summary>Exceptions that escaped work on the UI thread or of a service: each ended the app.</summary>
 		public static List<Exception> Crashes { get; } = new List<Exception>();
 
 		public static Activity TopActivity => Activities.Count == 0 ? null : Activities[Activities.Count - 1];
@@ -165,21 +181,18 @@ namespace Android
 		}
 
 		/// <summary>
-		/// For tests: clears the screen lists, the activity stack and the application (without lifecycle calls),
-		/// location listeners, the Facebook session and analytics hits; GPS and network on, position Vienna.
+		/// For tests: ends the app (EndApp), clears the screen lists, the Facebook session and analytics hits;
+		/// GPS and network on, position Vienna.
 		/// </summary>
 		public static void Reset()
 		{
 			WaitForIdle();
-			Activities.Clear();
+			EndApp();
 			Toasts.Clear();
 			Notifications.Clear();
-			Dialogs.Clear();
 			ExternalIntents.Clear();
+			Banners.Clear();
 			Crashes.Clear();
-			Application.Current = null;
-			PositionChanged = null;
-			Android.Gms.Location.LocationServices.FusedLocationApi = new Android.Gms.Location.FusedLocationProviderApi();
 			Xamarin.Facebook.AccessToken.CurrentAccessToken = null;
 			Xamarin.Facebook.Profile.CurrentProfile = null;
 			lock (Android.Gms.Analytics.GoogleAnalytics.Hits)
@@ -265,9 +278,10 @@ namespace Android
 		}
 
 		/// <summary>
-		/// Returns true once nothing is queued for or running on the UI thread, no background work runs and no
-		/// HTTP request is in flight (from the app's network stack on), and that has held for SettleMilliseconds (so that an await that comes back
-		/// to the UI thread is seen); timers (Task.Delay) don't count. False when the timeout (default 30 s) passes.
+		/// Returns true once nothing is queued for or running on the UI thread, no work that it set going runs on
+		/// another thread (and nothing waits for a pool thread), no background work runs and no HTTP request is in
+		/// flight (from the app's network stack on), and that has held for SettleMilliseconds; timers (Task.Delay)
+		/// don't count. False when the timeout (default 30 s) passes.
 		/// </summary>
 		public static bool WaitForIdle(TimeSpan? timeout = null)
 		{
@@ -279,7 +293,7 @@ namespace Android
 				while (true)
 				{
 					var now = Environment.TickCount64;
-					var busy = queue.Count > 0 || running || background > 0 || requests > 0 || ModernHttpClient.NativeMessageHandler.InFlight > 0;
+					var busy = queue.Count > 0 || running || background > 0 || working > 0 || ThreadPool.PendingWorkItemCount > 0 || requests > 0 || ModernHttpClient.NativeMessageHandler.InFlight > 0;
 					var quiet = now - lastBusy;
 					if (!busy && quiet >= SettleMilliseconds)
 						return true;
@@ -302,11 +316,29 @@ namespace Android
 			}
 		}
 
+		/// <summary>As on a phone, an exception that escaped the UI thread or a service reaches the app's UnhandledException handlers, then the app ends.</summary>
 		internal static void Crash(Exception e)
 		{
 			lock (Crashes)
 				Crashes.Add(e);
 			Console.Error.WriteLine("[device] uncaught: " + e);
+			ExceptionHandling.RaiseAppDomainUnhandledExceptionEvent(e);
+			EndApp();
+		}
+
+		/// <summary>
+		/// The app's process ends: its activities, dialogs, application and location listeners go without lifecycle
+		/// calls, and what it awaits on the UI thread never comes back (its UI context is replaced).
+		/// </summary>
+		static void EndApp()
+		{
+			lock (gate)
+				context = new UiContext();
+			Activities.Clear();
+			Dialogs.Clear();
+			Application.Current = null;
+			PositionChanged = null;
+			Android.Gms.Location.LocationServices.FusedLocationApi = new Android.Gms.Location.FusedLocationProviderApi();
 		}
 
 		static void Busy(Action change)
@@ -321,6 +353,7 @@ namespace Android
 
 		static void Loop()
 		{
+			appWork.Value = gate;
 			while (true)
 			{
 				Action action;
@@ -349,7 +382,11 @@ namespace Android
 
 		sealed class UiContext : SynchronizationContext
 		{
-			public override void Post(SendOrPostCallback d, object state) => Device.Post(() => d(state));
+			public override void Post(SendOrPostCallback d, object state) => Device.Post(() =>
+			{
+				if (this == context)
+					d(state);
+			});
 
 			public override void Send(SendOrPostCallback d, object state) => RunOnUiThreadAndWait(() => d(state));
 

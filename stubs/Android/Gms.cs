@@ -393,9 +393,9 @@ namespace Android.Gms.Maps
 		/// <summary>A tap on a visible marker: MarkerClick; unless handled, the camera centres on it.</summary>
 		public void TapMarker(string id)
 		{
+			var marker = Markers.FirstOrDefault(m => m.Id == id && m.Visible) ?? throw new InvalidOperationException("no visible marker " + id);
 			Device.Post(() =>
 			{
-				var marker = Markers.FirstOrDefault(m => m.Id == id && m.Visible) ?? throw new InvalidOperationException("no visible marker " + id);
 				var e = new MarkerClickEventArgs(marker);
 				MarkerClick?.Invoke(this, e);
 				if (!e.Handled)
@@ -828,6 +828,7 @@ namespace Android.Gms.Ads
 		public void LoadAd(AdRequest request)
 		{
 			Request = request;
+			Device.Banners.Add(this);
 			Post(() => AdListener?.OnAdFailedToLoad(AdRequest.ErrorCodeNoFill));
 		}
 	}

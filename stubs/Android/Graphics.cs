@@ -1,6 +1,8 @@
 // Stand-in for Mono.Android's Android.Graphics and Android.Graphics.Drawables: colours, bitmaps that know
-// their size (BitmapFactory reads it from BMP and PNG headers), and a canvas and paint that draw nothing.
+// their size (BitmapFactory reads it from BMP and PNG headers), and a canvas and paint that draw nothing but
+// the texts, which the bitmap keeps (the screen shows them).
 using System;
+using System.Collections.Generic;
 using System.Globalization;
 using Android.Content.Res;
 
@@ -69,6 +71,9 @@ namespace Android.Graphics
 
 		public int Width { get; }
 		public int Height { get; }
+
+		/// <summary>The texts drawn onto it, in order.</summary>
+		public List<string> Texts { get; } = new List<string>();
 
 		public Config GetConfig() => config;
 
@@ -145,11 +150,14 @@ namespace Android.Graphics
 		}
 	}
 
-	/// <summary>Draws nothing.</summary>
+	/// <summary>Draws nothing but the texts, which its bitmap keeps.</summary>
 	public class Canvas : Java.Lang.Object
 	{
+		readonly Bitmap bitmap;
+
 		public Canvas(Bitmap bitmap)
 		{
+			this.bitmap = bitmap;
 		}
 
 		public void DrawLine(float startX, float startY, float stopX, float stopY, Paint paint)
@@ -158,6 +166,7 @@ namespace Android.Graphics
 
 		public void DrawText(string text, float x, float y, Paint paint)
 		{
+			bitmap.Texts.Add(text);
 		}
 	}
 }

@@ -151,16 +151,21 @@ namespace VelvoVia.Tests
 			Assert.True((await Mvx.Resolve<IRestApi>().GetMyProfile()).NeedsNewsLetter);
 
 			Assert.Contains("== MainActivity / MainMapFragment", DroidApp.Command("tap logout"));
+			Assert.Null(Mvx.Resolve<ISecureAccountStorage>().FindFirstUser());
 			Assert.Contains("== MainActivity / LoginFragment", Menu(4));
 		}
 
 		[Fact]
 		public async Task FeatureVoteIsSentAndRemembered()
 		{
-			OnMap();
+			var folder = DroidApp.NewFolder();
+			DroidApp.Start(folder);
+			DroidApp.Command("tap textView1");
 			StartTests.Login(await StartTests.Account());
 			Assert.Contains("voteYes: Yes", Menu(6));
 			Assert.Contains("== MainActivity / MainMapFragment", DroidApp.Command("tap voteYes"));
+			Assert.DoesNotContain("voteYes", Menu(6));
+			DroidApp.Start(folder);
 			Assert.DoesNotContain("voteYes", Menu(6));
 		}
 	}

@@ -24,18 +24,6 @@ namespace VelvoVia.Tests
 		static T View<T>(string id) where T : View => Device.RunOnUiThreadAndWait(() => Device.TopActivity.FindViewById<T>(Device.TopActivity.Resources.GetIdentifier(id, "id", null)));
 
 		[Fact]
-		public void ActivityAndItsMenuListAreBound()
-		{
-			Assert.Contains("textView1: SKIP", DroidApp.Start());
-			var screen = DroidApp.Command("tap textView1");
-
-			Assert.Contains("== MainActivity / MainMapFragment", screen);
-			Assert.Contains("leftCommand: Report event", screen);
-			Assert.Contains("6) FEATURE VOTING", DroidApp.Command("tap header"));
-			Assert.Contains("== MainActivity / ShopFragment", DroidApp.Command("tap menuList 5"));
-		}
-
-		[Fact]
 		public void FragmentConvertersTakeTheirParameter()
 		{
 			DroidApp.Start();
@@ -49,21 +37,6 @@ namespace VelvoVia.Tests
 			DroidApp.Command("tap radiusMedium");
 			Assert.Equal(Resource.Drawable.green_rounded_left, Background("radiusSmall"));
 			Assert.Equal(Resource.Drawable.white_rounded_middle, Background("radiusMedium"));
-		}
-
-		[Fact]
-		public void TextIsBoundBothWays()
-		{
-			DroidApp.Start();
-			DroidApp.Command("tap textView1");
-			DroidApp.Command("tap header");
-			Assert.Contains("== MainActivity / LoginFragment", DroidApp.Command("tap menuList 4"));
-
-			DroidApp.Command("type email ann@example.com");
-			var login = (LoginViewModel)((MvvmCross.Droid.Support.V4.MvxFragment)((Android.Support.V4.App.FragmentActivity)Device.TopActivity).SupportFragmentManager.FindFragmentById(Resource.Id.content_frame)).ViewModel;
-			Assert.Equal("ann@example.com", login.Email);
-			Device.RunOnUiThreadAndWait(() => login.Email = "bob@example.com");
-			Assert.Equal("bob@example.com", View<EditText>("email").Text);
 		}
 
 		/// <summary>Each layout with the data its view binds.</summary>

@@ -10,7 +10,6 @@ namespace VelvoVia.Tests
 	public class FakeDevice : ILocalStorageProvider, ILocationService, ISecureAccountStorage, IPreferencesProvider, IPresentationModeController
 	{
 		public static readonly Coordinate Stephansplatz = new Coordinate(48.2085, 16.3721);
-		public static readonly Coordinate Seattle = new Coordinate(47.6097, -122.3422);
 
 		readonly Dictionary<string, Dictionary<string, string>> accounts = new Dictionary<string, Dictionary<string, string>>();
 		readonly Dictionary<string, bool> preferences = new Dictionary<string, bool>();

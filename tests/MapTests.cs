@@ -1,9 +1,7 @@
-using System;
 using System.IO;
 using System.Linq;
 using System.Threading.Tasks;
 using Android;
-using Android.Gms.Maps;
 using Android.Widget;
 using MvvmCross.Platform;
 using MvvmCross.Plugins.Messenger;
@@ -57,8 +55,7 @@ namespace VelvoVia.Tests
 			Assert.Contains("incidentType: Traffic jam", screen);
 			Assert.Contains("Slow traffic on the Ring", screen.Split('\n').Single(l => l.Contains("incidentDetail")));
 			Assert.Contains("incidentDetail: Parkgarage Oper", DroidApp.Command("marker " + DroidApp.Marker(screen, "Parkgarage Oper")));
-			Device.RunOnUiThreadAndWait(() => AndroidHost.Map().TapMap(48.2, 16.37));
-			Assert.DoesNotContain("incidentType", DroidApp.Command("screen"));
+			Assert.DoesNotContain("incidentType", DroidApp.Command("tap map"));
 
 			Assert.Contains("followMe: (my_position_button)", DroidApp.Command("map 47.0707 15.4395"));
 			Assert.Contains("followMe: (my_position_button_active)", DroidApp.Command("tap followMe"));

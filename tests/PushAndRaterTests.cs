@@ -52,17 +52,23 @@ namespace VelvoVia.Tests
 		static void FirstLaunchDaysAgo(int days) => Device.RunOnUiThreadAndWait(() =>
 			Device.TopActivity.GetSharedPreferences("zen_forms_apprater", FileCreationMode.Private).Edit().PutLong("date_firstlaunch", DateTime.Now.AddDays(-days).Ticks).Commit());
 
-		[Fact]
-		public void RaterAsksAfterLaunchesAndDaysAndOpensTheStore()
+		/// <summary>A first start, five launches over four days: the screen of the fifth.</summary>
+		static string FifthLaunch(string folder)
 		{
-			var folder = DroidApp.NewFolder();
 			DroidApp.Start(folder);
 			DroidApp.Command("tap textView1");
 			LaunchAfterAnHour();
 			FirstLaunchDaysAgo(4);
 			for (var i = 2; i < 5; i++)
 				Assert.DoesNotContain("dialog", LaunchAfterAnHour());
-			var screen = LaunchAfterAnHour();
+			return LaunchAfterAnHour();
+		}
+
+		[Fact]
+		public void RaterAsksAfterLaunchesAndDaysAndOpensTheStoreOrNever()
+		{
+			var folder = DroidApp.NewFolder();
+			var screen = FifthLaunch(folder);
 			Assert.Contains("dialog \"Rate VelvoVia\": If you enjoy using VelvoVia", screen);
 			Assert.Contains("[Remind me later]", screen);
 
@@ -74,6 +80,12 @@ namespace VelvoVia.Tests
 			Assert.Contains("dialog \"Rate VelvoVia\"", LaunchAfterAnHour());
 			Assert.Contains("other app: android.intent.action.VIEW https://play.google.com/store/apps/details?id=com.dalvetec.velvovia", DroidApp.Command("dialog Rate now"));
 			Assert.DoesNotContain("dialog", LaunchAfterAnHour());
+
+			Assert.Contains("[No, thanks]", FifthLaunch(null));
+			DroidApp.Command("dialog No, thanks");
+			FirstLaunchDaysAgo(6);
+			for (var i = 0; i < 5; i++)
+				Assert.DoesNotContain("dialog", LaunchAfterAnHour());
 		}
 	}
 }

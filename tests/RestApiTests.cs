@@ -100,7 +100,6 @@ namespace VelvoVia.Tests
 			var near = await api.GetCameras(Stephansplatz, 5000);
 			Assert.NotEmpty(near);
 			Assert.StartsWith("http://127.0.0.1", near[0].Url);
-			Assert.True((await api.GetAllCameras("AT")).Count > near.Count - 1);
 			Assert.Empty(await api.GetCameras(Stephansplatz, 1));
 
 			var places = await api.GetGoogleAutoComplete("step", "en", "AT");

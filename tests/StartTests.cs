@@ -1,7 +1,6 @@
 using System;
 using System.Diagnostics;
 using System.IO;
-using System.Linq;
 using System.Threading.Tasks;
 using Android;
 using Android.Support.V4.View;
@@ -93,6 +92,9 @@ namespace VelvoVia.Tests
 			Assert.Contains("dialog \"New Country\"", DroidApp.Command("tap menuList 0"));
 			Assert.Contains("== OnboardingActivity", DroidApp.Command("dialog Preview"));
 			Assert.Equal(4, Pages());
+			var screen = DroidApp.Commands("swipe OnboardingPager", "swipe OnboardingPager", "swipe OnboardingPager");
+			Assert.Contains("featureCaption: REPORT TRAFFIC EVENTS", screen);
+			Assert.Contains("textView1: START", screen);
 		}
 
 		[Fact]

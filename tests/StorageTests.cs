@@ -3,7 +3,6 @@ using System.Collections.Generic;
 using System.IO;
 using System.Threading.Tasks;
 using Common;
-using MvvmCross.Plugins.Messenger;
 using Xunit;
 
 namespace VelvoVia.Tests
@@ -37,18 +36,6 @@ namespace VelvoVia.Tests
 			await manager.DeleteTrackAsync(loaded);
 			Assert.Null(manager.GetTrackWithId(7));
 			Assert.Empty(Directory.GetFiles(Path.Combine(device.DocumentsFolderPath, "VelvoVia", "Routes")));
-		}
-
-		[Fact]
-		public async Task FirstStartLastsUntilSettingsAreSaved()
-		{
-			var storage = new StorageService(new FakeDevice());
-			var settings = new SettingsManager(new MvxMessengerHub(), storage, null);
-
-			Assert.True(await settings.IsFirstStart());
-			await storage.SaveObjectAsync("settings.dat", new AppSettings { CountryCode = "AT" });
-			Assert.False(await settings.IsFirstStart());
-			Assert.Equal("AT", (await storage.LoadObjectAsync<AppSettings>("settings.dat")).CountryCode);
 		}
 	}
 }

@@ -1,6 +1,5 @@
 using System;
 using System.Collections.Generic;
-using System.Linq;
 using System.Threading.Tasks;
 using MvvmCross.Core.Platform;
 using MvvmCross.Core.ViewModels;
@@ -48,14 +47,6 @@ namespace VelvoVia.Tests
 		}
 
 		public bool Close(IMvxViewModel viewModel) => Screens.Remove(viewModel);
-
-		public T Show<T>(object parameter = null) where T : IMvxViewModel
-		{
-			ShowViewModel(new MvxViewModelRequest(typeof(T), parameter));
-			return (T)Screens.Last();
-		}
-
-		public IMvxViewModel Top => Screens.LastOrDefault();
 
 		/// <summary>Waits for what an async command does.</summary>
 		public static async Task Until(Func<bool> condition)

@@ -81,7 +81,7 @@ public static class TrafficServer
 				// the social token identifies the account; created on first use
 				if (!s.Social.TryGetValue(c.AccessToken, out var u))
 				{
-					var email = ValidEmail(c.Email) ? c.Email.Trim() : c.AccessToken + "@facebook.example";
+					var email = c.AccessToken + "@facebook.example";
 					u = s.ByEmail(email);
 					if (u == null) s.Users.Add(u = new User { Email = email });
 					s.Social[c.AccessToken] = u;
@@ -113,8 +113,6 @@ public static class TrafficServer
 				var u = s.Auth(r);
 				if (u == null) return NoAuth();
 				if (c == null || string.IsNullOrEmpty(c.Password)) return Err(400, "This field may not be blank.");
-				// the DTO sends only "password"; a "password_repeat", when sent, must match it
-				if (c.PasswordRepeat != null && c.PasswordRepeat != c.Password) return Err(400, "Passwords do not match.");
 				u.Password = c.Password;
 			}
 			return Success("New password has been saved.");
@@ -198,8 +196,6 @@ public static class TrafficServer
 
 		// ---- parking lots and cameras
 		api.MapGet("/parking-lot/", () => Json(s.Lots.Select(p => new { id = p.Id, location = Loc(p.Lat, p.Lon), development = p.Development, lots = p.Lots, area = p.Area })));
-		api.MapGet("/trafficcam/list/{country}", (string country, HttpRequest r) =>
-			Json(s.Cameras.Where(c => c.Country.Equals(country, IC)).Select(c => CamOut(c, r)).ToList()));
 		api.MapGet("/trafficcam/list/", (string point, string dist, HttpRequest r) =>
 		{
 			var p = (point ?? "").Split(',');
@@ -224,19 +220,14 @@ public static class TrafficServer
 		});
 
 		// ---- routes
-		api.MapPost("/route/", async (HttpRequest r) =>
+		// a route being recorded (status 1)
+		api.MapPost("/route/", (HttpRequest r) =>
 		{
-			var text = await Text(r);
-			var given = string.IsNullOrWhiteSpace(text) ? null : Parse<Route>(text);
-			if (given == null && !string.IsNullOrWhiteSpace(text)) return Err(400, "Invalid data.");
 			lock (s)
 			{
 				var u = s.Auth(r);
 				if (u == null) return NoAuth();
-				var rt = given ?? new Route { Status = 1 };
-				rt.Id = ++s.LastRouteId;
-				rt.User = u.Id;
-				if (rt.CreatedAt.Year < 2000) rt.CreatedAt = Now();
+				var rt = new Route { Status = 1, Id = ++s.LastRouteId, User = u.Id, CreatedAt = Now() };
 				s.Routes.Add(rt);
 				return Json(rt, 201);
 			}
@@ -319,19 +310,18 @@ public static class TrafficServer
 			}
 			return Success("Location saved.", 201);
 		});
-		foreach (var kind in new[] { "gcm", "apns" })
-			api.MapPost("/device/" + kind + "/", async (HttpRequest r) =>
+		api.MapPost("/device/gcm/", async (HttpRequest r) =>
+		{
+			var p = await Read<Push>(r);
+			lock (s)
 			{
-				var p = await Read<Push>(r);
-				lock (s)
-				{
-					var u = s.Auth(r);
-					if (u == null) return NoAuth();
-					if (string.IsNullOrWhiteSpace(p?.RegistrationId)) return Err(400, "registration_id: This field is required.");
-					u.Devices.Add(kind + ":" + p.RegistrationId);
-				}
-				return Success("Device registered.", 201);
-			});
+				var u = s.Auth(r);
+				if (u == null) return NoAuth();
+				if (string.IsNullOrWhiteSpace(p?.RegistrationId)) return Err(400, "registration_id: This field is required.");
+				u.Devices.Add(p.RegistrationId);
+			}
+			return Success("Device registered.", 201);
+		});
 
 		// ---- Google
 		app.MapGet("/maps/api/geocode/json", (string latlng) =>
@@ -536,7 +526,7 @@ public static class TrafficServer
 		public Dictionary<string, List<string>> Features; public List<Incident> Incidents;
 	}
 	class Place { public string Name, Street, City, Country, CountryName; public double Lat, Lon; public bool Incidents; }
-	class Camera { public int Id, RefreshInterval; public string Country, City, Direction, Description, Disclaimer; public double Lat, Lon, Degree; }
+	class Camera { public int Id, RefreshInterval; public string City, Direction, Description, Disclaimer; public double Lat, Lon, Degree; }
 	class Lot { public int Id, Lots; public double Lat, Lon; public string Area, Development; }
 	class Incident
 	{

@@ -90,15 +90,15 @@ public static class AndroidHost
 				});
 				break;
 			case "type":
+				// as a user: the field is touched (it takes the focus), and once the app has settled the text comes
+				TextView field = null;
 				Touch(() =>
 				{
-					var view = (TextView)Find(words[1]);
-					return () =>
-					{
-						view.RequestFocus();
-						view.Text = Rest(2);
-					};
+					field = (TextView)Find(words[1]);
+					return () => field.RequestFocus();
 				});
+				Device.WaitForIdle();
+				Device.Post(() => field.Text = Rest(2));
 				break;
 			case "swipe":
 				Touch(() =>

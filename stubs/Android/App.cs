@@ -56,8 +56,7 @@ namespace Android.App
 	public enum Result
 	{
 		Canceled = 0,
-		Ok = -1,
-		FirstUser = 1
+		Ok = -1
 	}
 
 	public class Application : ContextWrapper
@@ -116,18 +115,12 @@ namespace Android.App
 	{
 		int requestCode = -1;
 		Activity caller;
-		Result resultCode = Result.Canceled;
-		Intent resultData;
 		Android.App.FragmentManager fragmentManager;
 
 		public Activity()
 		{
 			Window = new Window(this);
 			Title = GetType().GetCustomAttribute<ActivityAttribute>(false)?.Label;
-		}
-
-		protected Activity(IntPtr javaReference, Android.Runtime.JniHandleOwnership transfer) : this()
-		{
 		}
 
 		public Intent Intent { get; set; }
@@ -137,7 +130,6 @@ namespace Android.App
 		public bool IsDestroyed { get; private set; }
 		internal bool IsStarted { get; private set; }
 		internal bool IsResumed { get; private set; }
-		public Application Application => Application.Current;
 		public LayoutInflater LayoutInflater => LayoutInflater.From(this);
 		public Android.App.FragmentManager FragmentManager => fragmentManager ?? (fragmentManager = new Android.App.FragmentManager(this));
 
@@ -192,23 +184,7 @@ namespace Android.App
 			Window.DecorView.AddView(view);
 		}
 
-		public View FindViewById(int id) => Window.DecorView.FindViewById(id);
-
 		public T FindViewById<T>(int id) where T : View => Window.DecorView.FindViewById<T>(id);
-
-		public void RunOnUiThread(Action action)
-		{
-			if (Device.IsUiThread)
-				action();
-			else
-				Device.Post(action);
-		}
-
-		public void SetResult(Result resultCode, Intent data = null)
-		{
-			this.resultCode = resultCode;
-			resultData = data;
-		}
 
 		public void StartActivityForResult(Intent intent, int requestCode)
 		{
@@ -275,7 +251,7 @@ namespace Android.App
 			if (wasTop)
 			{
 				if (caller != null && !caller.IsDestroyed)
-					caller.OnActivityResult(requestCode, resultCode, resultData);
+					caller.OnActivityResult(requestCode, Result.Canceled, null);
 				var below = Device.TopActivity;
 				if (below != null && !below.IsFinishing && !below.IsResumed)
 				{
@@ -498,31 +474,7 @@ namespace Android.App
 				return this;
 			}
 
-			public Builder SetPositiveButton(string text, EventHandler<DialogClickEventArgs> handler)
-			{
-				dialog.SetButton(DialogButtonType.Positive, text, handler);
-				return this;
-			}
-
-			public Builder SetNegativeButton(string text, EventHandler<DialogClickEventArgs> handler)
-			{
-				dialog.SetButton(DialogButtonType.Negative, text, handler);
-				return this;
-			}
-
-			public Builder SetNeutralButton(string text, EventHandler<DialogClickEventArgs> handler)
-			{
-				dialog.SetButton(DialogButtonType.Neutral, text, handler);
-				return this;
-			}
-
 			public AlertDialog Create() => dialog;
-
-			public AlertDialog Show()
-			{
-				dialog.Show();
-				return dialog;
-			}
 		}
 	}
 
@@ -597,16 +549,11 @@ namespace Android.App
 	[Flags]
 	public enum NotificationDefaults
 	{
-		Sound = 1,
-		Vibrate = 2,
-		Lights = 4,
-		All = -1
+		Sound = 1
 	}
 
 	public enum NotificationVisibility
 	{
-		Secret = -1,
-		Private = 0,
 		Public = 1
 	}
 
@@ -900,10 +847,6 @@ namespace Android.Content
 		public const string ExtraText = "android.intent.extra.TEXT";
 		public const string ExtraTitle = "android.intent.extra.TITLE";
 
-		public Intent()
-		{
-		}
-
 		public Intent(string action)
 		{
 			Action = action;
@@ -1143,7 +1086,6 @@ namespace Android.OS
 		readonly Dictionary<string, object> map = new Dictionary<string, object>();
 
 		public bool IsEmpty => map.Count == 0;
-		public ICollection<string> KeySet() => map.Keys.ToList();
 
 		public void PutAll(Bundle bundle)
 		{
@@ -1152,7 +1094,6 @@ namespace Android.OS
 					map[pair.Key] = pair.Value;
 		}
 
-		public void PutString(string key, string value) => map[key] = value;
 		public string GetString(string key) => map.TryGetValue(key, out var v) ? v as string : null;
 
 		internal void Put(string key, object value) => map[key] = value;
@@ -1203,10 +1144,6 @@ namespace Android.OS
 
 	public class Handler : Java.Lang.Object
 	{
-		public Handler() : this(Looper.MainLooper)
-		{
-		}
-
 		public Handler(Looper looper)
 		{
 		}
@@ -1229,8 +1166,6 @@ namespace Android.Net
 		{
 			this.text = text;
 		}
-
-		public string Scheme => text.Contains(':') ? text.Substring(0, text.IndexOf(':')) : null;
 
 		public static Uri Parse(string uriString) => new Uri(uriString);
 

@@ -11,14 +11,6 @@ namespace Xamarin.Auth
 {
 	public class Account
 	{
-		public Account()
-		{
-		}
-
-		public Account(string username) : this(username, null)
-		{
-		}
-
 		public Account(string username, IDictionary<string, string> properties)
 		{
 			Username = username;

@@ -25,9 +25,6 @@ namespace Xamarin.Facebook
 
 	public class FacebookException : Java.Lang.Exception
 	{
-		public FacebookException(string message) : base(message)
-		{
-		}
 	}
 
 	public interface IFacebookCallback
@@ -123,12 +120,6 @@ namespace Xamarin.Facebook
 					tracking.Add(this);
 		}
 
-		public void StopTracking()
-		{
-			lock (tracking)
-				tracking.Remove(this);
-		}
-
 		internal static void Notify(Profile oldProfile, Profile currentProfile)
 		{
 			List<ProfileTracker> trackers;
@@ -159,7 +150,6 @@ namespace Xamarin.Facebook.Login
 		}
 
 		public AccessToken AccessToken { get; }
-		public ICollection<string> RecentlyGrantedPermissions => AccessToken.Permissions;
 	}
 
 	public class LoginManager : Java.Lang.Object

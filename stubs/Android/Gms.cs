@@ -144,7 +144,6 @@ namespace Android.Gms.Common.Apis
 		}
 
 		public int StatusCode { get; }
-		public bool IsSuccess => StatusCode <= 0;
 	}
 }
 
@@ -263,10 +262,6 @@ namespace Android.Gms.Maps
 	{
 		GoogleMap map;
 
-		public MapView(Context context) : base(context)
-		{
-		}
-
 		public MapView(Context context, IAttributeSet attrs) : base(context, attrs)
 		{
 		}
@@ -326,8 +321,6 @@ namespace Android.Gms.Maps
 
 		public static CameraUpdate NewLatLng(LatLng latLng) => new CameraUpdate(old => new CameraPosition(latLng, old.Zoom, old.Tilt, old.Bearing));
 
-		public static CameraUpdate NewLatLngZoom(LatLng latLng, float zoom) => new CameraUpdate(old => new CameraPosition(latLng, zoom, old.Tilt, old.Bearing));
-
 		/// <summary>Centres the bounds at the zoom where their larger span fills the screen.</summary>
 		public static CameraUpdate NewLatLngBounds(LatLngBounds bounds, int padding) => new CameraUpdate(old =>
 		{
@@ -372,12 +365,6 @@ namespace Android.Gms.Maps
 			var polyline = new Polyline(this, "pl" + polylines++, options);
 			Polylines.Add(polyline);
 			return polyline;
-		}
-
-		public void Clear()
-		{
-			Markers.Clear();
-			Polylines.Clear();
 		}
 
 		public void SetPadding(int left, int top, int right, int bottom)
@@ -563,8 +550,6 @@ namespace Android.Gms.Maps.Model
 		public static BitmapDescriptor FromResource(int resourceId) => new BitmapDescriptor { ResourceId = resourceId };
 
 		public static BitmapDescriptor FromBitmap(Bitmap image) => new BitmapDescriptor { Bitmap = image };
-
-		public static BitmapDescriptor DefaultMarker() => new BitmapDescriptor();
 	}
 
 	public class MarkerOptions : Java.Lang.Object
@@ -683,11 +668,9 @@ namespace Android.Gms.Gcm
 
 namespace Android.Gms.Gcm.Iid
 {
+	/// <summary>Declared so that the app's using of Android.Gms.Gcm.Iid resolves (GoogleCloudMessaging.Register gives the id).</summary>
 	public class InstanceID : Java.Lang.Object
 	{
-		public static InstanceID GetInstance(Context context) => new InstanceID();
-
-		public string GetToken(string authorizedEntity, string scope) => new Android.Gms.Gcm.GoogleCloudMessaging().Register(authorizedEntity);
 	}
 }
 

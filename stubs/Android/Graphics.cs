@@ -17,27 +17,9 @@ namespace Android.Graphics
 			this.argb = argb;
 		}
 
-		public byte A => (byte)(argb >> 24);
-		public byte R => (byte)(argb >> 16);
-		public byte G => (byte)(argb >> 8);
-		public byte B => (byte)argb;
-
-		/// <summary>0xAARRGGBB.</summary>
-		public int ToArgb() => argb;
-
-		public static Color Black => new Color(unchecked((int)0xFF000000));
 		public static Color White => new Color(unchecked((int)0xFFFFFFFF));
 
 		public static Color Argb(int alpha, int red, int green, int blue) => new Color((alpha << 24) | (red << 16) | (green << 8) | blue);
-
-		public static Color FromArgb(int alpha, int red, int green, int blue) => Argb(alpha, red, green, blue);
-
-		/// <summary>"#RRGGBB" or "#AARRGGBB".</summary>
-		public static Color Parse(string colorString)
-		{
-			var value = uint.Parse(colorString.TrimStart('#'), NumberStyles.HexNumber);
-			return new Color(unchecked((int)(colorString.Length == 7 ? value | 0xFF000000 : value)));
-		}
 
 		public override string ToString() => "#" + argb.ToString("X8");
 	}
@@ -46,12 +28,6 @@ namespace Android.Graphics
 	{
 		public Point()
 		{
-		}
-
-		public Point(int x, int y)
-		{
-			X = x;
-			Y = y;
 		}
 
 		public int X { get; set; }
@@ -127,10 +103,6 @@ namespace Android.Graphics
 
 	public class Paint : Java.Lang.Object
 	{
-		public Paint()
-		{
-		}
-
 		public Paint(PaintFlags flags)
 		{
 		}
@@ -145,7 +117,6 @@ namespace Android.Graphics
 		public enum Align
 		{
 			Left,
-			Center,
 			Right
 		}
 	}

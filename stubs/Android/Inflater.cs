@@ -148,9 +148,6 @@ namespace Android.Util
 	/// <summary>An element's attributes; GetAttributeValue(null, name) matches the local name in any namespace.</summary>
 	public interface IAttributeSet
 	{
-		int AttributeCount { get; }
-		string GetAttributeName(int index);
-		string GetAttributeValue(int index);
 		string GetAttributeValue(string namespaceUri, string name);
 	}
 
@@ -162,10 +159,6 @@ namespace Android.Util
 		{
 			attributes = element.Attributes().Where(a => !a.IsNamespaceDeclaration).ToArray();
 		}
-
-		public int AttributeCount => attributes.Length;
-		public string GetAttributeName(int index) => attributes[index].Name.LocalName;
-		public string GetAttributeValue(int index) => attributes[index].Value;
 
 		public string GetAttributeValue(string namespaceUri, string name) =>
 			attributes.FirstOrDefault(a => a.Name.LocalName == name && (namespaceUri == null || a.Name.NamespaceName == namespaceUri))?.Value;

@@ -12,13 +12,6 @@ namespace Java.Lang
 		{
 		}
 
-		public Object(IntPtr handle, Android.Runtime.JniHandleOwnership transfer)
-		{
-			Handle = handle;
-		}
-
-		public IntPtr Handle { get; }
-
 		public void Dispose()
 		{
 			Dispose(true);
@@ -37,8 +30,6 @@ namespace Java.Lang
 		}
 
 		public Type Type { get; }
-
-		public string Name => Type.FullName;
 
 		public static Class FromType(Type type) => new Class(type);
 	}
@@ -107,12 +98,6 @@ namespace Java.Interop
 	[AttributeUsage(AttributeTargets.Method)]
 	public sealed class ExportAttribute : Attribute
 	{
-		public ExportAttribute(string name)
-		{
-			Name = name;
-		}
-
-		public string Name { get; }
 	}
 }
 
@@ -120,14 +105,10 @@ namespace Android.Runtime
 {
 	public enum JniHandleOwnership
 	{
-		DoNotTransfer = 0,
-		TransferLocalRef = 1,
-		TransferGlobalRef = 2
 	}
 
 	public interface IJavaObject : IDisposable
 	{
-		IntPtr Handle { get; }
 	}
 
 	/// <summary>The Java name of a class or member; the inflater also finds custom views by it.</summary>

@@ -27,14 +27,8 @@ namespace Android.Support.V4.App
 		{
 		}
 
-		protected Fragment(IntPtr javaReference, JniHandleOwnership transfer) : base(javaReference, transfer)
-		{
-		}
-
 		public FragmentActivity Activity { get; internal set; }
-		public Context Context => Activity;
 		public FragmentManager FragmentManager { get; internal set; }
-		public Bundle Arguments { get; set; }
 		public View View { get; internal set; }
 		public string Tag { get; internal set; }
 		public int Id { get; internal set; }
@@ -42,11 +36,6 @@ namespace Android.Support.V4.App
 		public bool IsAdded { get; internal set; }
 		public bool IsResumed { get; internal set; }
 		public Resources Resources => (Activity ?? throw new InvalidOperationException("Fragment " + GetType().Name + " not attached to Activity")).Resources;
-
-		public virtual void OnAttach(Context context)
-		{
-			OnAttach(context as Android.App.Activity);
-		}
 
 		public virtual void OnAttach(Android.App.Activity activity)
 		{
@@ -111,10 +100,6 @@ namespace Android.Support.V4.App
 		{
 		}
 
-		protected FragmentActivity(IntPtr javaReference, JniHandleOwnership transfer) : base(javaReference, transfer)
-		{
-		}
-
 		public FragmentManager SupportFragmentManager => manager ?? (manager = new FragmentManager(this));
 
 		/// <summary>Pops the fragment back stack first, else finishes.</summary>
@@ -138,8 +123,6 @@ namespace Android.Support.V4.App
 		{
 			this.activity = activity;
 		}
-
-		public int BackStackEntryCount => backStack.Count;
 
 		public FragmentTransaction BeginTransaction() => new FragmentTransaction(this);
 
@@ -174,12 +157,7 @@ namespace Android.Support.V4.App
 						Remove(old, addToBackStack);
 						done.Add(new FragmentTransaction.Op(FragmentTransaction.Kind.Remove, old.Id, old, old.Tag));
 					}
-				if (op.Kind == FragmentTransaction.Kind.Remove)
-				{
-					Remove(op.Fragment, addToBackStack);
-					done.Add(op);
-				}
-				else if (!added.Contains(op.Fragment))
+				if (!added.Contains(op.Fragment))
 				{
 					Add(op.Fragment, op.ContainerId, op.Tag);
 					done.Add(new FragmentTransaction.Op(FragmentTransaction.Kind.Add, op.ContainerId, op.Fragment, op.Tag));
@@ -334,15 +312,9 @@ namespace Android.Support.V4.App
 			this.manager = manager;
 		}
 
-		public FragmentTransaction Add(int containerViewId, Fragment fragment, string tag) => With(Kind.Add, containerViewId, fragment, tag);
-
-		public FragmentTransaction Add(int containerViewId, Fragment fragment) => Add(containerViewId, fragment, null);
-
 		public FragmentTransaction Replace(int containerViewId, Fragment fragment, string tag) => With(Kind.Replace, containerViewId, fragment, tag);
 
 		public FragmentTransaction Replace(int containerViewId, Fragment fragment) => Replace(containerViewId, fragment, null);
-
-		public FragmentTransaction Remove(Fragment fragment) => With(Kind.Remove, fragment.Id, fragment, fragment.Tag);
 
 		public FragmentTransaction AddToBackStack(string name)
 		{
@@ -403,10 +375,6 @@ namespace Android.Support.V4.View
 	{
 		PagerAdapter adapter;
 
-		public ViewPager(Context context) : base(context)
-		{
-		}
-
 		public ViewPager(Context context, IAttributeSet attrs) : base(context, attrs)
 		{
 		}
@@ -466,10 +434,6 @@ namespace Android.Support.V4.Widget
 	{
 		readonly HashSet<View> open = new HashSet<View>();
 
-		public DrawerLayout(Context context) : base(context)
-		{
-		}
-
 		public DrawerLayout(Context context, IAttributeSet attrs) : base(context, attrs)
 		{
 		}
@@ -484,7 +448,6 @@ namespace Android.Support.V4.Widget
 				child.Visibility = ViewStates.Invisible;
 		}
 
-		public bool IsDrawerOpen(View drawerView) => open.Contains(drawerView);
 
 		public void OpenDrawer(View drawerView)
 		{

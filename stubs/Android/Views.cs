@@ -25,13 +25,7 @@ namespace Android.Views
 	[Flags]
 	public enum GravityFlags
 	{
-		CenterHorizontal = 1,
-		Left = 3,
-		Right = 5,
-		CenterVertical = 16,
-		Center = 17,
-		Top = 48,
-		Bottom = 80
+		Top = 48
 	}
 
 	public interface IViewParent
@@ -41,7 +35,6 @@ namespace Android.Views
 	public class View : Java.Lang.Object
 	{
 		static View focused;
-		IOnClickListener clickListener;
 
 		public View(Context context)
 		{
@@ -61,12 +54,10 @@ namespace Android.Views
 		public int Id { get; set; }
 		public ViewStates Visibility { get; set; }
 		public bool Enabled { get; set; } = true;
-		public Java.Lang.Object Tag { get; set; }
 		public string ContentDescription { get; set; }
 		public ViewGroup.LayoutParams LayoutParameters { get; set; }
 		public IViewParent Parent { get; internal set; }
 		public int BackgroundResource { get; private set; }
-		public bool IsFocused => focused == this;
 
 		/// <summary>Visible, and so are all its parents.</summary>
 		public bool IsShown => Visibility == ViewStates.Visible && (!(Parent is View parent) || parent.IsShown);
@@ -76,28 +67,17 @@ namespace Android.Views
 
 		public event EventHandler Click;
 
-		public bool HasOnClickListeners => Click != null || clickListener != null;
+		public bool HasOnClickListeners => Click != null;
 		public event EventHandler<FocusChangeEventArgs> FocusChange;
 #pragma warning disable CS0067 // never raised: nothing is laid out
 		public event EventHandler<LayoutChangeEventArgs> LayoutChange;
 #pragma warning restore CS0067
 
-		public interface IOnClickListener
-		{
-			void OnClick(View v);
-		}
-
-		public void SetOnClickListener(IOnClickListener listener)
-		{
-			clickListener = listener;
-		}
-
 		/// <summary>A tap: raises Click (what a tap on the screen does).</summary>
 		public virtual bool PerformClick()
 		{
 			Click?.Invoke(this, EventArgs.Empty);
-			clickListener?.OnClick(this);
-			return Click != null || clickListener != null;
+			return Click != null;
 		}
 
 		/// <summary>Takes the focus from the view that has it; both hear of it through FocusChange.</summary>
@@ -117,8 +97,6 @@ namespace Android.Views
 			Device.Post(action);
 			return true;
 		}
-
-		public View FindViewById(int id) => FindViewTraversal(id);
 
 		public T FindViewById<T>(int id) where T : View => FindViewTraversal(id) as T;
 
@@ -321,7 +299,6 @@ namespace Android.Widget
 {
 	public enum ToastLength
 	{
-		Short = 0,
 		Long = 1
 	}
 
@@ -347,10 +324,6 @@ namespace Android.Widget
 	public class TextView : View
 	{
 		string text = "";
-
-		public TextView(Context context) : base(context)
-		{
-		}
 
 		/// <summary>Reads android:text and android:hint (literal or @string/name).</summary>
 		public TextView(Context context, IAttributeSet attrs) : base(context, attrs)
@@ -383,11 +356,6 @@ namespace Android.Widget
 			TextColor = color;
 		}
 
-		public void SetCompoundDrawablesWithIntrinsicBounds(Drawable left, Drawable top, Drawable right, Drawable bottom)
-		{
-			CompoundDrawables = new[] { left, top, right, bottom };
-		}
-
 		public void SetCompoundDrawablesRelativeWithIntrinsicBounds(Drawable start, Drawable top, Drawable end, Drawable bottom)
 		{
 			CompoundDrawables = new[] { start, top, end, bottom };
@@ -396,10 +364,6 @@ namespace Android.Widget
 
 	public class EditText : TextView
 	{
-		public EditText(Context context) : base(context)
-		{
-		}
-
 		public EditText(Context context, IAttributeSet attrs) : base(context, attrs)
 		{
 		}
@@ -407,10 +371,6 @@ namespace Android.Widget
 
 	public class Button : TextView
 	{
-		public Button(Context context) : base(context)
-		{
-		}
-
 		public Button(Context context, IAttributeSet attrs) : base(context, attrs)
 		{
 		}
@@ -418,10 +378,6 @@ namespace Android.Widget
 
 	public class CheckedTextView : TextView
 	{
-		public CheckedTextView(Context context) : base(context)
-		{
-		}
-
 		public CheckedTextView(Context context, IAttributeSet attrs) : base(context, attrs)
 		{
 		}
@@ -431,10 +387,6 @@ namespace Android.Widget
 	public class CompoundButton : Button
 	{
 		bool isChecked;
-
-		public CompoundButton(Context context) : base(context)
-		{
-		}
 
 		public CompoundButton(Context context, IAttributeSet attrs) : base(context, attrs)
 		{
@@ -475,10 +427,6 @@ namespace Android.Widget
 
 	public class CheckBox : CompoundButton
 	{
-		public CheckBox(Context context) : base(context)
-		{
-		}
-
 		public CheckBox(Context context, IAttributeSet attrs) : base(context, attrs)
 		{
 		}
@@ -486,10 +434,6 @@ namespace Android.Widget
 
 	public class Switch : CompoundButton
 	{
-		public Switch(Context context) : base(context)
-		{
-		}
-
 		public Switch(Context context, IAttributeSet attrs) : base(context, attrs)
 		{
 		}
@@ -497,10 +441,6 @@ namespace Android.Widget
 
 	public class ProgressBar : View
 	{
-		public ProgressBar(Context context) : base(context)
-		{
-		}
-
 		public ProgressBar(Context context, IAttributeSet attrs) : base(context, attrs)
 		{
 		}
@@ -510,10 +450,6 @@ namespace Android.Widget
 
 	public class SeekBar : ProgressBar
 	{
-		public SeekBar(Context context) : base(context)
-		{
-		}
-
 		public SeekBar(Context context, IAttributeSet attrs) : base(context, attrs)
 		{
 		}
@@ -553,11 +489,6 @@ namespace Android.Widget
 		{
 			Drawable = bm == null ? null : new BitmapDrawable(bm);
 		}
-
-		public void SetImageDrawable(Drawable drawable)
-		{
-			Drawable = drawable;
-		}
 	}
 
 	public class FrameLayout : ViewGroup
@@ -582,23 +513,8 @@ namespace Android.Widget
 		}
 	}
 
-	public class ScrollView : FrameLayout
-	{
-		public ScrollView(Context context) : base(context)
-		{
-		}
-
-		public ScrollView(Context context, IAttributeSet attrs) : base(context, attrs)
-		{
-		}
-	}
-
 	public class LinearLayout : ViewGroup
 	{
-		public LinearLayout(Context context) : base(context)
-		{
-		}
-
 		public LinearLayout(Context context, IAttributeSet attrs) : base(context, attrs)
 		{
 		}
@@ -620,10 +536,6 @@ namespace Android.Widget
 
 	public class RelativeLayout : ViewGroup
 	{
-		public RelativeLayout(Context context) : base(context)
-		{
-		}
-
 		public RelativeLayout(Context context, IAttributeSet attrs) : base(context, attrs)
 		{
 		}
@@ -686,10 +598,6 @@ namespace Android.Widget
 	{
 		readonly Observer observer;
 		IListAdapter adapter;
-
-		public AdapterView(Context context) : this(context, null)
-		{
-		}
 
 		public AdapterView(Context context, IAttributeSet attrs) : base(context, attrs)
 		{
@@ -759,10 +667,6 @@ namespace Android.Widget
 
 	public class ListView : AdapterView
 	{
-		public ListView(Context context) : base(context)
-		{
-		}
-
 		public ListView(Context context, IAttributeSet attrs) : base(context, attrs)
 		{
 		}

@@ -8,9 +8,7 @@ namespace PCLStorage
 {
 	public enum CreationCollisionOption
 	{
-		GenerateUniqueName,
 		ReplaceExisting,
-		FailIfExists,
 		OpenIfExists
 	}
 
@@ -30,7 +28,6 @@ namespace PCLStorage
 
 	public interface IFolder
 	{
-		string Name { get; }
 		string Path { get; }
 		Task<IFolder> CreateFolderAsync(string desiredName, CreationCollisionOption option);
 		Task<IFile> CreateFileAsync(string desiredName, CreationCollisionOption option);
@@ -90,16 +87,11 @@ namespace PCLStorage
 			Path = path;
 		}
 
-		public string Name => System.IO.Path.GetFileName(Path);
 		public string Path { get; private set; }
 
 		public Task<IFolder> CreateFolderAsync(string desiredName, CreationCollisionOption option)
 		{
 			var path = System.IO.Path.Combine(Path, desiredName);
-			if (Directory.Exists(path) && option == CreationCollisionOption.ReplaceExisting)
-				Directory.Delete(path, true);
-			else if (Directory.Exists(path) && option == CreationCollisionOption.FailIfExists)
-				throw new IOException("Folder already exists: " + path);
 			Directory.CreateDirectory(path);
 			return Task.FromResult<IFolder>(new FileSystemFolder(path));
 		}
@@ -107,10 +99,7 @@ namespace PCLStorage
 		public Task<IFile> CreateFileAsync(string desiredName, CreationCollisionOption option)
 		{
 			var path = System.IO.Path.Combine(Path, desiredName);
-			if (File.Exists(path) && option == CreationCollisionOption.FailIfExists)
-				throw new IOException("File already exists: " + path);
-			if (!File.Exists(path) || option == CreationCollisionOption.ReplaceExisting)
-				File.Create(path).Dispose();
+			File.Create(path).Dispose();
 			return Task.FromResult<IFile>(new FileSystemFile(path));
 		}
 

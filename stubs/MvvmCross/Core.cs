@@ -93,7 +93,9 @@ namespace MvvmCross.Core.ViewModels
 			this.canExecute = canExecute;
 		}
 
+#pragma warning disable CS0067 // never raised: the app doesn't change what a command can do
 		public event EventHandler CanExecuteChanged;
+#pragma warning restore CS0067
 
 		public bool CanExecute(object parameter) => canExecute == null || canExecute();
 
@@ -102,10 +104,6 @@ namespace MvvmCross.Core.ViewModels
 			if (CanExecute(parameter))
 				execute();
 		}
-
-		public void Execute() => Execute(null);
-
-		public void RaiseCanExecuteChanged() => CanExecuteChanged?.Invoke(this, EventArgs.Empty);
 	}
 
 	public class MvxCommand<T> : ICommand
@@ -119,7 +117,9 @@ namespace MvvmCross.Core.ViewModels
 			this.canExecute = canExecute;
 		}
 
+#pragma warning disable CS0067 // never raised: the app doesn't change what a command can do
 		public event EventHandler CanExecuteChanged;
+#pragma warning restore CS0067
 
 		public bool CanExecute(object parameter) => canExecute == null || canExecute(MvxParameters.ToType<T>(parameter));
 
@@ -128,8 +128,6 @@ namespace MvvmCross.Core.ViewModels
 			if (CanExecute(parameter))
 				execute(MvxParameters.ToType<T>(parameter));
 		}
-
-		public void RaiseCanExecuteChanged() => CanExecuteChanged?.Invoke(this, EventArgs.Empty);
 	}
 
 	/// <summary>Turns a navigation or command parameter into the type that receives it.</summary>

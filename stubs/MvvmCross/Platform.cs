@@ -64,12 +64,6 @@ namespace MvvmCross.Platform
 			lock (resolvers) resolvers[type] = () => instance;
 		}
 
-		public static void RegisterSingleton<T>(Func<T> creator) where T : class
-		{
-			var lazy = new Lazy<T>(creator);
-			RegisterSingleton(typeof(T), () => lazy.Value);
-		}
-
 		public static void RegisterSingleton(Type type, Func<object> lazyCreator)
 		{
 			lock (resolvers) resolvers[type] = lazyCreator;
@@ -197,7 +191,6 @@ namespace MvvmCross.Platform.Platform
 {
 	public enum MvxTraceLevel
 	{
-		Diagnostic,
 		Warning,
 		Error
 	}

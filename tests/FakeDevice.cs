@@ -21,8 +21,8 @@ namespace VelvoVia.Tests
 		}
 
 		public string DocumentsFolderPath { get; private set; }
-		public Coordinate Position { get; set; } = Stephansplatz;
-		public AppWarning Warning { get; set; }
+		public Coordinate Position { get; } = Stephansplatz;
+		public AppWarning Warning { get; }
 
 		public void RefreshStorageIfNeeded(string filePath) { }
 

@@ -11,11 +11,10 @@ using Xunit;
 
 namespace VelvoVia.Tests
 {
-	/// <summary>The core as Setup joins it (App, its IoC, the messenger), with a fake device; shown screens are stacked, alerts collected.</summary>
+	/// <summary>The core as Setup joins it (App, its IoC, the messenger), with a fake device; shown view models are loaded, alerts collected.</summary>
 	public class TestApp : MvxSetup, IMvxViewDispatcher
 	{
 		public readonly FakeDevice Device;
-		public readonly List<IMvxViewModel> Screens = new List<IMvxViewModel>();
 		public readonly List<ErrorAppMessage> Alerts = new List<ErrorAppMessage>();
 		readonly MvxSubscriptionToken alertToken;
 
@@ -42,11 +41,11 @@ namespace VelvoVia.Tests
 
 		public bool ShowViewModel(MvxViewModelRequest request)
 		{
-			Screens.Add(Mvx.Resolve<IMvxViewModelLoader>().LoadViewModel(request, null));
+			Mvx.Resolve<IMvxViewModelLoader>().LoadViewModel(request, null);
 			return true;
 		}
 
-		public bool Close(IMvxViewModel viewModel) => Screens.Remove(viewModel);
+		public bool Close(IMvxViewModel viewModel) => true;
 
 		/// <summary>Waits for what an async command does.</summary>
 		public static async Task Until(Func<bool> condition)

@@ -116,6 +116,10 @@ namespace VelvoVia.Tests
 			Assert.Equal("Vienna", country.City);
 			Assert.Null(await api.GetCountryForLocation(new Coordinate(0, 0)));
 
+			// two waits for the first fix both get it
+			var locations = Mvx.Resolve<LocationManager>();
+			Assert.True(Task.WaitAll(new Task[] { locations.GetLastKnownLocationAsync(), locations.GetLastKnownLocationAsync() }, 5000));
+
 			var features = await api.GetAppFeatures("US");
 			Assert.True(features.HasFlag(AppServiceFeatures.Cameras));
 			Assert.False(features.HasFlag(AppServiceFeatures.ParkingLots));

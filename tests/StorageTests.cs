@@ -1,6 +1,7 @@
 using System;
 using System.Collections.Generic;
 using System.IO;
+using System.Linq;
 using System.Threading.Tasks;
 using Common;
 using Xunit;
@@ -36,6 +37,16 @@ namespace VelvoVia.Tests
 			await manager.DeleteTrackAsync(loaded);
 			Assert.Null(manager.GetTrackWithId(7));
 			Assert.Empty(Directory.GetFiles(Path.Combine(device.DocumentsFolderPath, "VelvoVia", "Routes")));
+
+			// a paused recording: two segments; optional time, year, licence and extensions left out
+			File.WriteAllText(Path.Combine(device.DocumentsFolderPath, "VelvoVia", "Routes", "8.gpx"), "<gpx xmlns=\"http://www.topografix.com/GPX/1/1\"><metadata><copyright author=\"me\"/><extensions/></metadata>"
+				+ "<trk><trkseg><trkpt lat=\"48.2\" lon=\"16.3\"/></trkseg><trkseg><trkpt lat=\"48.3\" lon=\"16.4\"/><trkpt lat=\"48.4\" lon=\"16.5\"/></trkseg></trk></gpx>");
+			Assert.Equal(3, new TrackManager(new StorageService(device)).GetTrackWithId(8).Points.Count);
+			var gpx = Gpx.Gpx<Gpx.NoExtension, Gpx.NoExtension, Gpx.NoExtension, Gpx.NoExtension, Gpx.NoExtension, Gpx.NoExtension, Gpx.NoExtension, Gpx.NoExtension>.Read(new StringReader("<gpx xmlns=\"http://www.topografix.com/GPX/1/1\" creator=\"me\"><trk/></gpx>"));
+			gpx.Tracks.Single().Name = "Work";
+			var written = new StringWriter();
+			gpx.Write(written);
+			Assert.Contains("Work", written.ToString());
 		}
 	}
 }

@@ -18,8 +18,8 @@ namespace Gpx
                 ? null
                 : new Copyright((string)element.Attribute("author"))
                   {
-                      Year = DateTime.ParseExact((string)element.Element(GpxNs + "year"), "yyyy", null, DateTimeStyles.AssumeUniversal),
-                      License = new Uri((string)element.Element(GpxNs + "license"))
+                      Year = (string)element.Element(GpxNs + "year") is string year ? DateTime.ParseExact(year, "yyyy", null, DateTimeStyles.AssumeUniversal) : DateTime.Now,
+                      License = (string)element.Element(GpxNs + "license") is string license ? new Uri(license) : null
                   };
         }
 

@@ -37,8 +37,8 @@ namespace Gpx
                       Author = (Person)element.Element(GpxNs + "author"),
                       Copyright = (Copyright)element.Element(GpxNs + "copyright"),
                       Links = element.Elements(GpxNs + "link").Select(link => (Link)link),
-                      Time = DateTime.Parse((string) element.Element(GpxNs + "time"), CultureInfo.InvariantCulture,
-                                            DateTimeStyles.RoundtripKind),
+                      Time = (string) element.Element(GpxNs + "time") is string time ? DateTime.Parse(time, CultureInfo.InvariantCulture,
+                                            DateTimeStyles.RoundtripKind) : DateTime.Now,
                       Keywords = (string)element.Element(GpxNs + "keywords"),
                       Bounds = (Bounds)element.Element(GpxNs + "bounds"),
                       Extensions = Extension<TExtension>.FromXElement(element.Element(GpxNs + "extensions"))

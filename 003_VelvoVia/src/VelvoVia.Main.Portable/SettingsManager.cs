@@ -47,7 +47,7 @@ namespace VelvoVia
 		public string CurrentCountryDisplayName
         {
             get {
-                RegionInfo region = new RegionInfo (Settings.CountryCode);
+                RegionInfo region = string.IsNullOrEmpty (Settings.CountryCode) ? null : new RegionInfo (Settings.CountryCode);
                 if ((region != null) && (region.DisplayName != null))
                     return region.DisplayName.ToUpper ();
                 else

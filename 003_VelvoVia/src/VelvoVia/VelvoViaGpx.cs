@@ -66,7 +66,9 @@ namespace VelvoVia
             var track = Tracks.First();
             // ReSharper disable once UnusedVariable
             var extensions = track.Extensions;
-            var trackPoints = Tracks.First().TrackSegments.First().TrackPoints;
+            if (!track.TrackSegments.Any())
+                throw new InvalidDataException("GPX track doesn't contain any segments.");
+            var trackPoints = track.TrackSegments.SelectMany(s => s.TrackPoints);
             return new Track(trackId)
             {
                 Points = trackPoints.Select(p => new Common.Location

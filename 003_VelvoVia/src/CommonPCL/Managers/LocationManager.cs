@@ -83,9 +83,9 @@ namespace VelvoVia
 
         public async Task<Location> GetLastKnownLocationAsync()
         {
-			lastKnownLocationRequest = new TaskCompletionSource<Location>();
+			var request = lastKnownLocationRequest = lastKnownLocationRequest ?? new TaskCompletionSource<Location>();
 			locationService.StartLocationUpdates();
-			return await lastKnownLocationRequest.Task;
+			return await request.Task;
 		}
 
         public void StartTracking()

@@ -13,6 +13,11 @@ namespace Gpx
 
     public class NoExtension : Extension<NoExtension>
     {
+        public static explicit operator NoExtension(XElement element)
+        {
+            return null;
+        }
+
         protected override XElement ToXElement(XName name)
         {
             return null;

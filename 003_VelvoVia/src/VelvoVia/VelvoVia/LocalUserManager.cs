@@ -334,7 +334,7 @@ namespace VelvoVia
 
             if (result != null && !string.IsNullOrEmpty(result.Token))
             {
-                FillUserData(result.Token, result);
+                FillUserData(name, result);
 
                 var prof = await restApi.GetMyProfile();
 				Profile = new UserProfile(prof);

@@ -90,7 +90,7 @@ namespace VelvoVia.ViewModel
 											ToLocation = null;
 											toLocationString = completionString;
 											RaisePropertyChanged(() => ToLocationString);
-											ScreenState = IsReadyForCheck() ? RouteCamerasScreenState.LocationSelected : RouteCamerasScreenState.AutoCompleteTo;
+											ScreenState = IsReadyForCheck() ? RouteCamerasScreenState.LocationSelected : RouteCamerasScreenState.AutoCompleteFrom;
 										}
 										SetEmptyLayout();
 									});
@@ -286,14 +286,19 @@ namespace VelvoVia.ViewModel
 			}
 		}
 
+		int autoCompleteRequest;
+
 		public async Task GetAutoComplete()
 		{
+			var request = ++autoCompleteRequest;
 			IsLoading = true;
 			SetEmptyLayout();
 
 			var locationString = (ScreenState == RouteCamerasScreenState.AutoCompleteFrom) ? fromLocationString : toLocationString;
 
 			var places = await restApi.GetGoogleAutoComplete(locationString, currentLanguage, countryCode);
+			if (request != autoCompleteRequest)
+				return;
 			if (places?.Results != null && places.Results.Any())
 		{
 				AutoCompleteList.Reset(places.Results.Take(10).Select(x => x.Description));

@@ -88,6 +88,7 @@ namespace VelvoVia.ViewModel
 			{
 				IsLoading = false;
 				Logger.LogException(e);
+				App.DisplayAlert(this, Catalog.GetString("Error"), e.Message);
 			}
 		}
 

@@ -44,15 +44,15 @@ namespace Gpx
                     Metadata = (Metadata<TMetadataExtension>) element.Element(GpxNs + "metadata"),
                     WayPoints =
                         element.Elements(GpxNs + "wpt")
-                               .Select(wpt => (WayPoint<TWayPointExtension>) wpt),
+                               .Select(wpt => (WayPoint<TWayPointExtension>) wpt).ToList(),
                     Routes =
                         element.Elements(GpxNs + "rte")
-                               .Select(rt => (Route<TRouteExtension, TRoutePointExtension>) rt),
+                               .Select(rt => (Route<TRouteExtension, TRoutePointExtension>) rt).ToList(),
                     Tracks = element.Elements(GpxNs + "trk")
                                     .Select(
                                         trk =>
                                         (Track
-                                            <TTrackExtension, TTrackSegmentExtension, TTrackPointExtension>) trk),
+                                            <TTrackExtension, TTrackSegmentExtension, TTrackPointExtension>) trk).ToList(),
                     Extensions = Extension<TExtension>.FromXElement(element.Element(GpxNs + "extensions"))
                 };
             }

@@ -40,7 +40,7 @@ namespace Gpx
                     Number = (uint?)element.Element(GpxNs + "number"),
                     Type = (string)element.Element(GpxNs + "type"),
                     Extensions = Extension<TExtension>.FromXElement(element.Element(GpxNs + "extensions")),
-                    RoutePoints = element.Elements(GpxNs + "rtept").Select(rtpt => (WayPoint<TRoutePointExtension>)rtpt)
+                    RoutePoints = element.Elements(GpxNs + "rtept").Select(rtpt => (WayPoint<TRoutePointExtension>)rtpt).ToList()
                 };
             }
 

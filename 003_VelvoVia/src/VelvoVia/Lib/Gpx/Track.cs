@@ -42,7 +42,7 @@ namespace Gpx
 					Number = (uint?)element.Element(GpxNs + "number"),
 					Type = (string)element.Element(GpxNs + "type"),
 					Extensions = Extension<TExtension>.FromXElement(element.Element(GpxNs + "extensions")),
-					TrackSegments = element.Elements(GpxNs + "trkseg").Select(trkseg => (TrackSegment<TTrackSegmentExtension, TTrackPointExtension>)trkseg)
+					TrackSegments = element.Elements(GpxNs + "trkseg").Select(trkseg => (TrackSegment<TTrackSegmentExtension, TTrackPointExtension>)trkseg).ToList()
 				};
 			}
 

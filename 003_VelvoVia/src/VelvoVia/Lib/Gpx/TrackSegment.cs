@@ -20,7 +20,7 @@ namespace Gpx
 		        return new TrackSegment<TExtension, TTrackPointExtension>
 		        {
 		            TrackPoints =
-		                element.Elements(GpxNs + "trkpt").Select(trkpt => (WayPoint<TTrackPointExtension>)trkpt),
+		                element.Elements(GpxNs + "trkpt").Select(trkpt => (WayPoint<TTrackPointExtension>)trkpt).ToList(),
 		            Extensions = Extension<TExtension>.FromXElement(element.Element(GpxNs + "extensions"))
 		        };
 		    }

@@ -54,7 +54,7 @@ namespace Gpx
 				return new WayPoint<TExtension>((double)element.Attribute("lat"), (double)element.Attribute("lon"))
 				{
 					Elevation = (double?)element.Element(GpxNs + "ele"),
-					Timestamp = DateTime.Parse((string)element.Element(GpxNs + "time"), CultureInfo.InvariantCulture, DateTimeStyles.RoundtripKind),
+					Timestamp = (string)element.Element(GpxNs + "time") is string time ? DateTime.Parse(time, CultureInfo.InvariantCulture, DateTimeStyles.RoundtripKind) : default(DateTime),
 					Bearing = (float?)element.Element(GpxNs + "magvar"),
 					Name = (string)element.Element(GpxNs + "name"),
 					Comment = (string)element.Element(GpxNs + "cmt"),

@@ -50,7 +50,7 @@ namespace VelvoVia.ViewModel
                 if (newFromTime > ToTime)
                 {
                     TimeSpan newToTime = value.Add(new TimeSpan(1, 0, 0));
-                    if (newToTime.TotalMinutes > 1357)
+                    if (newToTime.TotalMinutes > 1439)
                             newToTime = new TimeSpan(23, 59, 0);
 
                     this.toTime = newToTime;
@@ -239,6 +239,7 @@ namespace VelvoVia.ViewModel
             {
                 this.IsLoading = false;
                 Logger.LogException(ex, "SaveRoute");
+                App.DisplayAlert(this, Vernacular.Catalog.GetString("Error"), ex.Message);
             }
         }
 
@@ -260,6 +261,7 @@ namespace VelvoVia.ViewModel
             {
                 this.IsLoading = false;
                 Logger.LogException(ex, "TryDeleteRoute");
+                App.DisplayAlert(this, Vernacular.Catalog.GetString("Error"), ex.Message);
             }
         }
     }

@@ -10,7 +10,7 @@ namespace VelvoVia.ViewModel
 {
 	public class BaseViewModel : MvxViewModel
 	{
-		private MvxSubscriptionToken subViewToken;
+		private readonly System.Collections.Generic.List<MvxSubscriptionToken> subViewTokens = new System.Collections.Generic.List<MvxSubscriptionToken>();
 
 		public BaseViewModel()
 		{
@@ -23,6 +23,7 @@ namespace VelvoVia.ViewModel
 			Guid msgId = Guid.NewGuid ();
 			IMvxMessenger messenger;
 			Mvx.TryResolve<IMvxMessenger> (out messenger);
+			MvxSubscriptionToken subViewToken = null;
 			subViewToken = messenger.Subscribe<ScreenResultMessage> (msg =>
 			{
 				if(msg.MessageRequestId == msgId)
@@ -33,9 +34,10 @@ namespace VelvoVia.ViewModel
 					}
 					
 					messenger.Unsubscribe<ScreenResultMessage> (subViewToken);
-					subViewToken = null;
+					subViewTokens.Remove (subViewToken);
 				}
 			});
+			subViewTokens.Add (subViewToken);
 
 			viewParams.SuccessMessageId = msgId;
 

@@ -24,7 +24,7 @@ namespace VelvoVia.Tests
 			SideMenuDroid.ViewModelTypeToFragment.Clear();
 			VelvoViaAppStart.firstStart = true;
 			VelvoViaAppStart.LastPushData = GcmIntentService.LastNotificationData = null;
-			foreach (var count in new[] { "resumed", "stopped" })
+			foreach (var count in new[] { "started", "stopped" })
 				typeof(VelvoViaLifecycleHandler).GetField(count, BindingFlags.NonPublic | BindingFlags.Static).SetValue(null, 0);
 			return AndroidHost.Start();
 		}

@@ -88,7 +88,9 @@ namespace VelvoVia.Tests
 			var email = await StartTests.Account();
 			DroidApp.Commands($"type email {email}", "type password secret1", "tap login");
 
-			var screen = RecordTrip("48.2090 16.3730", "48.2100 16.3760");
+			DroidApp.Commands("tap rightCommand", "tap popupButton", "gps 48.2090 16.3730", "gps 48.2100 16.3760", "gps 48.2110 16.3790");
+			Assert.Single(Device.RunOnUiThreadAndWait(() => AndroidHost.Map().Markers.Where(m => m.Icon.ResourceId == VelvoVia.Droid.Resource.Drawable.startofmyroute).ToList()));
+			var screen = DroidApp.Command("tap rightCommand");
 			Assert.Contains("== MainActivity / RouteEditFragment", screen);
 			Assert.Contains("1 tracks", screen);
 			var api = Mvx.Resolve<IRestApi>();

@@ -1,3 +1,6 @@
+using System;
+using System.Diagnostics;
+using System.IO;
 using Android.Gms.Ads;
 using Android.Views;
 using Plugin.InAppBilling;
@@ -61,6 +64,17 @@ namespace VelvoVia.Tests
 			Assert.Contains("crash: Sequence contains no matching element", screen);
 			Assert.Contains("analytics: exception", screen);
 			Assert.Contains("== (no activity)", screen);
+
+			// in a process of its own: the main activity closed before is no longer told of the crash
+			var host = Process.Start(new ProcessStartInfo("dotnet", $"\"{Path.Combine(AppContext.BaseDirectory, "AndroidHost.dll")}\"")
+			{
+				RedirectStandardInput = true,
+				RedirectStandardOutput = true,
+				Environment = { ["VELVOVIA_DEVICE"] = DroidApp.NewFolder() },
+			});
+			host.StandardInput.Write("tap textView1\nback\npush message=Accident route_id=99\ntap notification\n");
+			host.StandardInput.Close();
+			Assert.Single(host.StandardOutput.ReadToEnd().Split('\n'), line => line.Contains("analytics: exception"));
 		}
 	}
 }

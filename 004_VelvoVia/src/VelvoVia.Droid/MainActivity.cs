@@ -237,6 +237,12 @@ namespace VelvoVia.Droid
 			lastPaused = DateTime.Now;
 		}
 
+		protected override void OnDestroy()
+		{
+			AppDomain.CurrentDomain.UnhandledException -= HandleUncaughtException;
+			base.OnDestroy();
+		}
+
 		protected override void OnActivityResult(int requestCode, Result resultCode, Intent data)
 		{
 			FacebookService.callbackManager.OnActivityResult(requestCode, (int)resultCode, data);

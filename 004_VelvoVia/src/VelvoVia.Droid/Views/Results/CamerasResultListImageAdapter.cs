@@ -19,6 +19,7 @@ namespace VelvoVia.Droid
         private readonly Context context;
         public SmartCollection<TrafficIncident> Collection { get; } = new SmartCollection<TrafficIncident>();
         private List<CameraImageViewHandler> cameraHandlers = new List<CameraImageViewHandler>();
+        private Dictionary<View, CameraImageViewHandler> layoutHandlers = new Dictionary<View, CameraImageViewHandler>();
 
         public CamerasResultListImageAdapter(Context c, SmartCollection<TrafficIncident> vms)
         {
@@ -55,12 +56,13 @@ namespace VelvoVia.Droid
 
                 FillInfo(layout, Collection[position]);
 
-                cameraHandlers.Add(new CameraImageViewHandler(layout, Collection[position].Url, 30));
+                cameraHandlers.Add(layoutHandlers[layout] = new CameraImageViewHandler(layout, Collection[position].Url, 30));
             }
             else
             {
                 layout = convertView as RelativeLayout;
                 FillInfo(layout, Collection[position]);
+                layoutHandlers[layout].SetCamera(Collection[position].Url, 30);
             }
             return layout;
         }

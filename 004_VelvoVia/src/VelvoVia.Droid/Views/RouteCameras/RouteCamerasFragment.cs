@@ -36,6 +36,7 @@ namespace VelvoVia.Droid
                 toText = v.FindViewById<TextView>(Resource.Id.toText);
                 fromText.FocusChange += FromFocused;
                 toText.FocusChange += ToFocused;
+                ViewModel.PropertyChanged -= ViewModel_PropertyChanged;
                 ViewModel.PropertyChanged += ViewModel_PropertyChanged;
                 UpdateScreen();
             }

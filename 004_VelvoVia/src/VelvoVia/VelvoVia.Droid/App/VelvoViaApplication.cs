@@ -32,22 +32,22 @@ namespace VelvoVia.Droid
 
     public class VelvoViaLifecycleHandler : Java.Lang.Object, Application.IActivityLifecycleCallbacks
     {
-        static int resumed;
+        static int started;
         static int stopped;
 
         public void OnActivityCreated(Activity activity, Android.OS.Bundle savedInstanceState) {}
 
         public void OnActivityDestroyed(Activity activity) {}
 
-        public void OnActivityResumed(Activity activity)
-        {
-            ++resumed;
-        }
+        public void OnActivityResumed(Activity activity) {}
 
         public void OnActivityPaused(Activity activity) { }
         public void OnActivitySaveInstanceState(Activity activity, Android.OS.Bundle outState) { }
 
-        public void OnActivityStarted(Activity activity) {}
+        public void OnActivityStarted(Activity activity)
+        {
+            ++started;
+        }
 
         public void OnActivityStopped(Activity activity)
         {
@@ -58,7 +58,7 @@ namespace VelvoVia.Droid
         {
 			get
 			{
-				return resumed > stopped;
+				return started > stopped;
 			}
         }
 

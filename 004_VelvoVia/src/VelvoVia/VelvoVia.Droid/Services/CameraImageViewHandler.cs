@@ -87,6 +87,8 @@ namespace VelvoVia.Droid
 				imageView.Visibility = ViewStates.Invisible;
 				var img = await GetImageBitmapFromUrl (imageUrl);
 				if (img == null || img.Width == 0) {
+					imageView.Visibility = ViewStates.Visible;
+					progress.Visibility = ViewStates.Invisible;
 					return false;
 				}
 				int imgHeight = img.Height;

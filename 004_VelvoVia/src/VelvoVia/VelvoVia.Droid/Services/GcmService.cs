@@ -109,7 +109,8 @@ namespace VelvoVia.Droid
                 var registered = !String.IsNullOrEmpty(newRegistrationId);
                 if (registered)
                     GcmRegistrationId = newRegistrationId;
-                await Mvx.Resolve<IRestApi>().UpdatePushNotification(GcmRegistrationId, (int)default(PushNotificationFlags));
+                if (registered)
+                    await Mvx.Resolve<IRestApi>().UpdatePushNotification(GcmRegistrationId, (int)currentStoredFlags);
 
                 Logger.Log(registered ? LogLevel.Trace : LogLevel.Error, $"Registering device with server {(registered ? "succeeded" : "failed")}.");
                 if (registered)

@@ -118,6 +118,9 @@ namespace VelvoVia.Droid
 
 		public void OnConnectionFailed(Android.Gms.Common.ConnectionResult result)
 		{
+			lastLocationRequest?.TrySetResult(null);
+			lastLocationRequest = null;
+
 			if (isResolvingError)
 			{
 				return;
@@ -183,10 +186,15 @@ namespace VelvoVia.Droid
 				return GetLastLocation();
 			}
 
-			lastLocationRequest = new TaskCompletionSource<Location>();
+			if (isResolvingError)
+			{
+				return null;
+			}
+
+			var request = lastLocationRequest = lastLocationRequest ?? new TaskCompletionSource<Location>();
 			ConnectIfNecessary();
 
-			var location = await lastLocationRequest.Task;
+			var location = await request.Task;
 
 			return location;
 		}
@@ -210,7 +218,8 @@ namespace VelvoVia.Droid
 			if (isLocationUpdatesRequested)
 			{
 				isLocationUpdatesRequested = false;
-				LocationServices.FusedLocationApi.RemoveLocationUpdates(googleApiClient, this).SetResultCallback(this);
+				if (googleApiClient.IsConnected)
+					LocationServices.FusedLocationApi.RemoveLocationUpdates(googleApiClient, this).SetResultCallback(this);
 			}
 
 			googleApiClient.Disconnect();

@@ -29,6 +29,7 @@ namespace VelvoVia.Droid
 		protected CameraPosition savedCameraPosition;
 
         private Android.Gms.Maps.Model.Polyline line;
+        private Marker startMarker, endMarker;
 
         public BaseMapFragment(int layoutId) : base(layoutId)
 		{
@@ -77,6 +78,8 @@ namespace VelvoVia.Droid
 			{
 				this.line.Remove();
 			}
+			startMarker?.Remove();
+			endMarker?.Remove();
 
 			if (this.myMap != null && this.IsResumed && route != null && route.IsValid)
 			{
@@ -85,10 +88,10 @@ namespace VelvoVia.Droid
 					            .InvokeColor (CommonStyleGuide.MapRouteColor.ARGB);
 				this.line = this.myMap.AddPolyline (traceOptions);
 
-				DrawMarker (this.myMap, route.Start.Coordinate, CommonStyleGuide.MapRouteStartIcon);
+				startMarker = DrawMarker (this.myMap, route.Start.Coordinate, CommonStyleGuide.MapRouteStartIcon);
 				if (drawEnd) 
 				{
-					DrawMarker (this.myMap, route.End.Coordinate, CommonStyleGuide.MapRouteEndIcon);
+					endMarker = DrawMarker (this.myMap, route.End.Coordinate, CommonStyleGuide.MapRouteEndIcon);
 				}
 			}
 		}			

@@ -234,6 +234,7 @@ namespace AppRater
 		{
             CheckInstance();
 
+			Instance.CreateApplicationInfo();
 			Instance.ResetAllData();
 			Instance.WriteData();
 		}

@@ -1,4 +1,5 @@
 using System;
+using System.Diagnostics;
 using System.IO;
 using System.Reflection;
 using System.Text.RegularExpressions;
@@ -30,6 +31,15 @@ namespace VelvoVia.Tests
 		}
 
 		public static string Command(string line) => AndroidHost.Command(line);
+
+		/// <summary>The host as a process of its own on a fresh device folder, its input and output redirected.</summary>
+		public static Process Process(string arguments = "") =>
+			System.Diagnostics.Process.Start(new ProcessStartInfo("dotnet", $"\"{Path.Combine(AppContext.BaseDirectory, "AndroidHost.dll")}\" {arguments}")
+			{
+				RedirectStandardInput = true,
+				RedirectStandardOutput = true,
+				Environment = { ["VELVOVIA_DEVICE"] = NewFolder() },
+			});
 
 		/// <summary>The id of the map marker whose title starts so.</summary>
 		public static string Marker(string screen, string title) => Regex.Match(screen, @"marker (m\d+) \S+ " + Regex.Escape(title)).Groups[1].Value;

@@ -1,6 +1,3 @@
-using System;
-using System.Diagnostics;
-using System.IO;
 using Android.Gms.Ads;
 using Android.Views;
 using Plugin.InAppBilling;
@@ -66,12 +63,7 @@ namespace VelvoVia.Tests
 			Assert.Contains("== (no activity)", screen);
 
 			// in a process of its own: the main activity closed before is no longer told of the crash
-			var host = Process.Start(new ProcessStartInfo("dotnet", $"\"{Path.Combine(AppContext.BaseDirectory, "AndroidHost.dll")}\"")
-			{
-				RedirectStandardInput = true,
-				RedirectStandardOutput = true,
-				Environment = { ["VELVOVIA_DEVICE"] = DroidApp.NewFolder() },
-			});
+			var host = DroidApp.Process();
 			host.StandardInput.Write("tap textView1\nback\npush message=Accident route_id=99\ntap notification\n");
 			host.StandardInput.Close();
 			Assert.Single(host.StandardOutput.ReadToEnd().Split('\n'), line => line.Contains("analytics: exception"));

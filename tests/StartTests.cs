@@ -1,6 +1,4 @@
 using System;
-using System.Diagnostics;
-using System.IO;
 using System.Threading.Tasks;
 using Android;
 using Android.Support.V4.View;
@@ -62,12 +60,7 @@ namespace VelvoVia.Tests
 		[Fact]
 		public void ExitEndsTheApp()
 		{
-			var host = Process.Start(new ProcessStartInfo("dotnet", $"\"{Path.Combine(AppContext.BaseDirectory, "AndroidHost.dll")}\" \"play off\"")
-			{
-				RedirectStandardInput = true,
-				RedirectStandardOutput = true,
-				Environment = { ["VELVOVIA_DEVICE"] = DroidApp.NewFolder() },
-			});
+			var host = DroidApp.Process("\"play off\"");
 			host.StandardInput.WriteLine("tap errorButton");
 			host.StandardInput.WriteLine("screen");
 			var output = host.StandardOutput.ReadToEnd();

@@ -18,8 +18,7 @@ namespace VelvoVia.Droid
     {
         private readonly Context context;
         public SmartCollection<TrafficIncident> Collection { get; } = new SmartCollection<TrafficIncident>();
-        private List<CameraImageViewHandler> cameraHandlers = new List<CameraImageViewHandler>();
-        private Dictionary<View, CameraImageViewHandler> layoutHandlers = new Dictionary<View, CameraImageViewHandler>();
+        private Dictionary<View, CameraImageViewHandler> cameraHandlers = new Dictionary<View, CameraImageViewHandler>();
 
         public CamerasResultListImageAdapter(Context c, SmartCollection<TrafficIncident> vms)
         {
@@ -56,13 +55,13 @@ namespace VelvoVia.Droid
 
                 FillInfo(layout, Collection[position]);
 
-                cameraHandlers.Add(layoutHandlers[layout] = new CameraImageViewHandler(layout, Collection[position].Url, 30));
+                cameraHandlers[layout] = new CameraImageViewHandler(layout, Collection[position].Url, 30);
             }
             else
             {
                 layout = convertView as RelativeLayout;
                 FillInfo(layout, Collection[position]);
-                layoutHandlers[layout].SetCamera(Collection[position].Url, 30);
+                cameraHandlers[layout].SetCamera(Collection[position].Url, 30);
             }
             return layout;
         }
@@ -76,12 +75,12 @@ namespace VelvoVia.Droid
 
         public void OnPause()
         {
-            cameraHandlers.ForEach(i => i.Paused = true);
+            foreach (var i in cameraHandlers.Values) i.Paused = true;
         }
 
         public void OnResume()
         {
-            cameraHandlers.ForEach(i => i.Paused = false);
+            foreach (var i in cameraHandlers.Values) i.Paused = false;
         }
     }
 }

@@ -108,9 +108,10 @@ namespace VelvoVia.Droid
                 newRegistrationId = await Task.Run(() => gcm.Register(senderId));
                 var registered = !String.IsNullOrEmpty(newRegistrationId);
                 if (registered)
+                {
                     GcmRegistrationId = newRegistrationId;
-                if (registered)
                     await Mvx.Resolve<IRestApi>().UpdatePushNotification(GcmRegistrationId, (int)currentStoredFlags);
+                }
 
                 Logger.Log(registered ? LogLevel.Trace : LogLevel.Error, $"Registering device with server {(registered ? "succeeded" : "failed")}.");
                 if (registered)

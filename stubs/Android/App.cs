@@ -1103,6 +1103,7 @@ namespace Android.OS
 
 	public enum BuildVersionCodes
 	{
+		Honeycomb = 11,
 		M = 23
 	}
 

@@ -39,7 +39,7 @@ namespace AppRater.Droid
 			var settings = platformSettings as AppRaterAndroidSettings;
 
 			AlertDialog.Builder builder;
-			if ((int)Build.VERSION.SdkInt >= 11 && settings.IsDialogThemeSet)
+			if (Build.VERSION.SdkInt >= BuildVersionCodes.Honeycomb && settings.IsDialogThemeSet)
 			{
 				builder = new AlertDialog.Builder(context, settings.DialogHasDarkTheme
 					? AlertDialog.ThemeHoloDark

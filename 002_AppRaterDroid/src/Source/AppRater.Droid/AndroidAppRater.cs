@@ -85,14 +85,14 @@ namespace AppRater.Droid
 			canceled = prefs.GetBoolean("canceled", false);
 			launches = prefs.GetLong("launch_count", 0);
 
-			long milliseconds = prefs.GetLong("date_firstlaunch", 0);
-			if (milliseconds == 0)
+			long ticks = prefs.GetLong("date_firstlaunch", 0);
+			if (ticks == 0)
 			{
 				firstLaunchDate = DateTime.Now;
 			}
 			else
 			{
-				firstLaunchDate = new DateTime(milliseconds);
+				firstLaunchDate = new DateTime(ticks);
 			}
 
 			storedAppVersionString = prefs.GetString("app_version_name", "none");

@@ -79,13 +79,13 @@ namespace AppRater.Droid
 
 		protected override void ReadData()
 		{
-			ISharedPreferences prefs = context.GetSharedPreferences("zen_forms_apprater", FileCreationMode.Private);
-			alreadyRated = prefs.GetBoolean("already_rated", false);
-			isSecondChance = prefs.GetBoolean("remindmelater", false);
-			canceled = prefs.GetBoolean("canceled", false);
-			launches = prefs.GetLong("launch_count", 0);
+			ISharedPreferences prefs = context.GetSharedPreferences(PreferencesGroupName, FileCreationMode.Private);
+			alreadyRated = prefs.GetBoolean(PreferencesAlreadyRatedProperty, false);
+			isSecondChance = prefs.GetBoolean(PreferencesRemindLaterProperty, false);
+			canceled = prefs.GetBoolean(PreferencesCanceledProperty, false);
+			launches = prefs.GetLong(PreferencesLaunchCountProperty, 0);
 
-			long ticks = prefs.GetLong("date_firstlaunch", 0);
+			long ticks = prefs.GetLong(PreferencesFirstLaunchedDateProperty, 0);
 			if (ticks == 0)
 			{
 				firstLaunchDate = DateTime.Now;
@@ -95,21 +95,21 @@ namespace AppRater.Droid
 				firstLaunchDate = new DateTime(ticks);
 			}
 
-			storedAppVersionString = prefs.GetString("app_version_name", "none");
+			storedAppVersionString = prefs.GetString(PreferencesAppVersionProperty, "none");
 			DataValid = true;
 		}
 
 		protected override void WriteData()
 		{
-			ISharedPreferences prefs = context.GetSharedPreferences("zen_forms_apprater", FileCreationMode.Private);
+			ISharedPreferences prefs = context.GetSharedPreferences(PreferencesGroupName, FileCreationMode.Private);
 			ISharedPreferencesEditor editor = prefs.Edit();
 
-			editor.PutBoolean("already_rated", alreadyRated);
-			editor.PutBoolean("remindmelater", isSecondChance);
-			editor.PutBoolean("canceled", canceled);
-			editor.PutLong("date_firstlaunch", firstLaunchDate.Ticks);
-			editor.PutLong("launch_count", launches);
-			editor.PutString("app_version_name", storedAppVersionString);
+			editor.PutBoolean(PreferencesAlreadyRatedProperty, alreadyRated);
+			editor.PutBoolean(PreferencesRemindLaterProperty, isSecondChance);
+			editor.PutBoolean(PreferencesCanceledProperty, canceled);
+			editor.PutLong(PreferencesFirstLaunchedDateProperty, firstLaunchDate.Ticks);
+			editor.PutLong(PreferencesLaunchCountProperty, launches);
+			editor.PutString(PreferencesAppVersionProperty, storedAppVersionString);
 
 			editor.Apply();
 		}

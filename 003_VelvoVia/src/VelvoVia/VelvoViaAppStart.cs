@@ -46,11 +46,11 @@ namespace VelvoVia
             }
         }
 
-        public async void GPSStatusChanged(AppStartError appStartable)
+        public async void GPSStatusChanged(AppStartError startError)
         {
             try
             {
-                await EvaluateAppstartState(appStartable);
+                await EvaluateAppstartState(startError);
             }
             catch (Exception exc)
             {
@@ -60,10 +60,10 @@ namespace VelvoVia
             }
         }
 
-        private async Task EvaluateAppstartState(AppStartError appStartable)
+        private async Task EvaluateAppstartState(AppStartError startError)
         {
-            if (appStartable != AppStartError.NoError)
-                ShowViewModel<ViewModel.ErrorScreenViewModel>(new ErrorViewNavigationParams { Error = appStartable });
+            if (startError != AppStartError.NoError)
+                ShowViewModel<ViewModel.ErrorScreenViewModel>(new ErrorViewNavigationParams { Error = startError });
             else
             {
                 var locationService = Mvx.Resolve<ILocationService>();

@@ -24,8 +24,8 @@ namespace VelvoVia.ViewModel
 		private readonly LocalUserManager userManager;
 		private readonly SettingsManager settingsManager;
 		private readonly IncidentManager incidentManager;
-		private readonly MvxSubscriptionToken cameraToken;
-		private bool UseRetardedMeasurements;
+		private readonly MvxSubscriptionToken countryChangedToken;
+		private bool UseImperialUnits;
 
 		public CameraListViewModel(IncidentManager manager, LocalUserManager usrman, IMvxMessenger messenger, SettingsManager cmanager)
 		{
@@ -76,7 +76,7 @@ namespace VelvoVia.ViewModel
 			HeaderIcon = CommonStyleGuide.HeaderIconHamburger;
 			HeaderCommand = new MvxCommand (() => ShowViewModel<SideMenu>());
 
-			cameraToken = messenger.Subscribe<CountryChangedMessage> ((msg) => SetEmptyLayout());
+			countryChangedToken = messenger.Subscribe<CountryChangedMessage> ((msg) => SetEmptyLayout());
 
 			ReloadCameras ().Forget ();
 
@@ -96,7 +96,7 @@ namespace VelvoVia.ViewModel
 
 		private void SetEmptyLayout()
 		{
-			UseRetardedMeasurements = !string.IsNullOrEmpty(settingsManager.Settings.CountryCode) && settingsManager.Settings.CountryCode.ToLower() == "us";
+			UseImperialUnits = !string.IsNullOrEmpty(settingsManager.Settings.CountryCode) && settingsManager.Settings.CountryCode.ToLower() == "us";
 			if (IsLoading) 
 			{
 				this.CamerasListVisible = false;
@@ -120,17 +120,17 @@ namespace VelvoVia.ViewModel
 			this.IsLoading = true;
 			SetEmptyLayout ();
 			// it's in meters
-			int areaInt = (int)((UseRetardedMeasurements ? 1609.34 : 1000) * (int)area);
-			Cameras.SyncWith(await incidentManager.GetCameras(Mvx.Resolve<LocationManager>().LastKnownLocation.Coordinate, areaInt));
+			int radiusInMeters = (int)((UseImperialUnits ? 1609.34 : 1000) * (int)area);
+			Cameras.SyncWith(await incidentManager.GetCameras(Mvx.Resolve<LocationManager>().LastKnownLocation.Coordinate, radiusInMeters));
 			RaisePropertyChanged(() => Cameras);
 			this.IsLoading = false;
 			//need to be here 2 times because of the loading happening here
 			SetEmptyLayout ();
 		}
 
-		private string RadiusToString(CamerasRadius a)
+		private string RadiusToString(CamerasRadius radius)
 		{
-			return string.Format(UseRetardedMeasurements ? "{0} mi" : "{0} km", (int)a);
+			return string.Format(UseImperialUnits ? "{0} mi" : "{0} km", (int)radius);
 		}
 
 		public string SmallAreaText { get; private set; }

@@ -16,18 +16,18 @@ namespace VelvoVia.ViewModel
 	{
 		LocalUserManager userManager;
 		IMvxMessenger messenger;
-		MvxSubscriptionToken token;
-		MvxSubscriptionToken token2;
-		MvxSubscriptionToken token3;
+		MvxSubscriptionToken routesChangedToken;
+		MvxSubscriptionToken loggedInChangedToken;
+		MvxSubscriptionToken routeNotificationChangedToken;
 
 		public RouteListViewModel(LocalUserManager usrMan, IMvxMessenger messenger)
 		{
 			this.userManager = usrMan;
 			this.messenger = messenger;
 
-			token = messenger.Subscribe<RoutesChangedMessage> ((msg) => ReloadPage().Forget());
-			token2 = messenger.Subscribe<LoggedInChangedMessage> ((msg) => ReloadPage().Forget());
-			token3 = messenger.Subscribe<RouteNotificationChangedMessage> ((msg) => Save().Forget());
+			routesChangedToken = messenger.Subscribe<RoutesChangedMessage> ((msg) => ReloadPage().Forget());
+			loggedInChangedToken = messenger.Subscribe<LoggedInChangedMessage> ((msg) => ReloadPage().Forget());
+			routeNotificationChangedToken = messenger.Subscribe<RouteNotificationChangedMessage> ((msg) => Save().Forget());
 
 			SyncAllText = Catalog.GetString("Check for updates in the background");
 			RouteListEmptyText = Catalog.GetString("Your recorded trips will be listed here");

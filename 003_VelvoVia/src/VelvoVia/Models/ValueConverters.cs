@@ -97,7 +97,7 @@ namespace VelvoVia
         }
     }
 
-    public class StringNotEmptyVisibilityConverter : MvxBaseVisibilityValueConverter<string>
+    public class StringEmptyVisibilityConverter : MvxBaseVisibilityValueConverter<string>
     {
         protected override MvvmCross.Platform.UI.MvxVisibility Convert(string value, object parameter, CultureInfo culture)
         {

@@ -46,30 +46,30 @@ namespace VelvoVia
                 }
 
                 // check if there are new remote routes;
-                foreach (NewRouteDto avlRoute in routes)
+                foreach (NewRouteDto remoteRoute in routes)
                 {
-                    UserRoute route = Profile.Routes.FirstOrDefault(r => r.Id == avlRoute.Id);
+                    UserRoute route = Profile.Routes.FirstOrDefault(r => r.Id == remoteRoute.Id);
                     if (route == null)
                     {
                         // route info not found in routeslist, it maybe new
-                        Track track = trackManager.GetTrackWithId(avlRoute.Id);
+                        Track track = trackManager.GetTrackWithId(remoteRoute.Id);
                         if (track == null)
                         {
                             // download new missing route
-                            RouteLocationsDto coordsDto = await restApi.GetRouteCoordinates(avlRoute.Id);
+                            RouteLocationsDto coordsDto = await restApi.GetRouteCoordinates(remoteRoute.Id);
                             if (coordsDto != null && coordsDto.Locations.Any())
                             {
                                 var coords = coordsDto.Locations.Select(x => x.ToLocation()).ToList();                                
-                                await trackManager.RegisterAsync(new Track(coords, avlRoute.Id));
+                                await trackManager.RegisterAsync(new Track(coords, remoteRoute.Id));
 
                                 // add the route to the route list
-                                Profile.Routes.Add(new UserRoute(avlRoute));
+                                Profile.Routes.Add(new UserRoute(remoteRoute));
                             }
                         }
                         else
                         {
                             // add the route to the route list
-                            Profile.Routes.Add(new UserRoute(avlRoute));
+                            Profile.Routes.Add(new UserRoute(remoteRoute));
                         }
                     }
                 }
@@ -94,9 +94,9 @@ namespace VelvoVia
                     }
                 }
 
-                foreach (var pendingRoute in pendingDeleteTracks)
+                foreach (var pendingTrack in pendingDeleteTracks)
                 {
-                    await trackManager.DeleteTrackAsync(pendingRoute);
+                    await trackManager.DeleteTrackAsync(pendingTrack);
                 }
 
                 foreach (var pendingRoute in pendingDeleteRoutes)
@@ -380,7 +380,7 @@ namespace VelvoVia
             }
         }
 
-        private void FillUserData(string accountNameEmail, TokenDto profileData, bool storeUser = true)
+        private void FillUserData(string accountNameEmail, TokenDto token, bool storeUser = true)
         {
             AccountName = accountNameEmail;
 

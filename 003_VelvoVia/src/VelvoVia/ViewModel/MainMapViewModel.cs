@@ -38,7 +38,7 @@ namespace VelvoVia.ViewModel
                 {
                     currentViewState = value;
                     RaisePropertyChanged(() => CurrentViewState);
-                    SetViewLayersVisibility();
+                    SetViewCommands();
                     LayersVisibility = new MapLayersVisibility(value);
                 }            
             }
@@ -237,7 +237,7 @@ namespace VelvoVia.ViewModel
             LastKnownLocation = LocationManager.LastKnownLocation;
         }
 
-        private void SetViewLayersVisibility()
+        private void SetViewCommands()
         {
             switch (CurrentViewState)
             {

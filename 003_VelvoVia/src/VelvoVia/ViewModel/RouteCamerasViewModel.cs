@@ -15,7 +15,7 @@ namespace VelvoVia.ViewModel
 	public class RouteCamerasViewModel : BaseViewModel
 	{
 		private readonly LocalUserManager userManager;
-		private readonly SettingsManager countryManager;
+		private readonly SettingsManager settingsManager;
 		private readonly MvxSubscriptionToken cameraToken;
         private readonly IRestApi restApi;
 		private readonly LocationManager locationManager;
@@ -28,14 +28,14 @@ namespace VelvoVia.ViewModel
 		public RouteCamerasViewModel(LocalUserManager usrman, IMvxMessenger messenger, SettingsManager cmanager, LocationManager locationManager, IRestApi restApi, IPreferencesProvider preferencesProvider, ILocale locale)
 		{
 			userManager = usrman;
-			countryManager = cmanager;
+			settingsManager = cmanager;
 
             this.restApi = restApi;
 			this.locationManager = locationManager;
             this.preferencesProvider = preferencesProvider;
 			this.locale = locale;
 
-			countryCode = countryManager.Settings.CountryCode;
+			countryCode = settingsManager.Settings.CountryCode;
             currentLanguage = locale.GetCurrent();
 
 

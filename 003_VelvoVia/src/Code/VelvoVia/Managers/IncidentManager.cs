@@ -202,10 +202,10 @@ namespace VelvoVia
 
                     if (!lastUpdateFailed)
                     {
-                        var laps = await restApi.GetParkingLots();
-                        if (laps != null)
+                        var parkingLots = await restApi.GetParkingLots();
+                        if (parkingLots != null)
                         {
-                            updatedList.AddRange(laps.Select(x => new TrafficIncident(x)));
+                            updatedList.AddRange(parkingLots.Select(x => new TrafficIncident(x)));
                         }
                     }
 

@@ -36,9 +36,9 @@ namespace VelvoVia
 
             public bool NeedsNewsLetter { get; set; }
 
-        public UserRoute FindRouteById(int g)
+        public UserRoute FindRouteById(int id)
         {
-            return Routes.First(r => g == r.Id);
+            return Routes.First(r => id == r.Id);
         }
 
         public static UserProfile Test = new UserProfile

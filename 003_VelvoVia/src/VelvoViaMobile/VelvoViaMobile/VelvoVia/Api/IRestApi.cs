@@ -55,6 +55,6 @@ namespace VelvoVia.Api
 		Task<CountryDescriptor> GetCountryForLocation(Coordinate loc);
 		Task<GoogleAPILocationDto> GetGoogleAutoComplete(string input, string lang, string country);
 
-		Task<bool> UpdatePushNotification(string gcmid, int deviceid);
+		Task<bool> UpdatePushNotification(string gcmid, int flags);
 	}
 }

@@ -141,7 +141,7 @@ namespace VelvoVia.Api
 
 		public Task<GoogleAPILocationDto> GetGoogleAutoComplete(string input, string lang, string country) => autoComplete.GetAsync<GoogleAPILocationDto>(api => api.GetLocationPredictions(input, lang, country, GoogleApiKey));
 
-		public Task<bool> UpdatePushNotification(string gcmid, int deviceid) => service.SendAsync(api => api.PostGcmRegistration(new PushRegistrationDto { Id = gcmid }));
+		public Task<bool> UpdatePushNotification(string gcmid, int flags) => service.SendAsync(api => api.PostGcmRegistration(new PushRegistrationDto { Id = gcmid }));
 
 		static string Format(double degrees) => degrees.ToString(CultureInfo.InvariantCulture);
 	}

@@ -58,8 +58,7 @@ namespace VelvoVia
 		async System.Threading.Tasks.Task LoadAppServiceFeatures()
 		{
 			if (!string.IsNullOrEmpty (Settings.CountryCode)) {
-				VelvoVia.Model.AppServiceFeatures f = await restApi.GetAppFeatures (Settings.CountryCode);
-				CurrentCountryFeatures = f;
+				CurrentCountryFeatures = await restApi.GetAppFeatures (Settings.CountryCode);
 			}
 			// Give these to anyone right now...
 			CurrentCountryFeatures |= VelvoVia.Model.AppServiceFeatures.TrafficReporting;
@@ -115,8 +114,7 @@ namespace VelvoVia
 			}
             if (location != null) {
                 Common.Logger.Log (Common.LogLevel.Info, "starting getcountry: " + DateTime.UtcNow);
-                CountryDescriptor descriptor = await restApi.GetCountryForLocation(location.Coordinate);
-                return descriptor;
+                return await restApi.GetCountryForLocation(location.Coordinate);
             }
             return null;
         }
@@ -135,8 +133,7 @@ namespace VelvoVia
 			{
                 try
                 {
-                    var settings = (await storageService.LoadObjectAsync<AppSettings>(SettingsFilename));
-                    Settings = settings;
+                    Settings = await storageService.LoadObjectAsync<AppSettings>(SettingsFilename);
                 }
                 catch (Exception ex)
                 {

@@ -90,7 +90,7 @@ namespace VelvoVia
                 }
                 else
                 {
-                    var success = await localUser.ConnectAsync(true);
+                    await localUser.ConnectAsync(true);
                     Mvx.ConstructAndRegisterSingleton<Refresher, Refresher>();
                     ShowViewModel<ViewModel.MainViewModel>();
                     HandlePushNotification();
@@ -128,11 +128,7 @@ namespace VelvoVia
 
         #region Private Members
 
-        #region Private Members
-
         public static bool firstStart = true;
-
-        #endregion
 
         #endregion
     }

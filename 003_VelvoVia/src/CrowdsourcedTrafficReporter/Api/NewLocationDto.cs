@@ -18,7 +18,7 @@ namespace VelvoVia.Api
 			Longitude = loc.Coordinate.Longitude;
 			Accuracy = loc.HorizontalAccuracy;
 			Speed = loc.Speed;
-			Altitude = (float)loc.Altitude;
+			Altitude = loc.Altitude;
 			Course = loc.Course;
 		}
 

@@ -45,7 +45,7 @@ namespace VelvoVia.Api
 		{
 			return new Location
 			{
-				Coordinate = new Coordinate((double)Location.CoordinateList[1], (double)Location.CoordinateList[0]),
+				Coordinate = new Coordinate(Location.CoordinateList[1], Location.CoordinateList[0]),
 				Course = Course,
 				Altitude = Altitude,
 				HorizontalAccuracy = Accuracy,

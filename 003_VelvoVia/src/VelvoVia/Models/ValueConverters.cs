@@ -61,14 +61,14 @@ namespace VelvoVia
             Common.Logger.Log(Common.LogLevel.Info, parameter.GetType().Name ?? "");
             if ((long)parameter == 0)
             {
-                return value == CamerasRadius.Small ? (string)"white_rounded_left" : (string)"green_rounded_left";
+                return value == CamerasRadius.Small ? "white_rounded_left" : "green_rounded_left";
             }
             else if ((long)parameter == 1)
             {
-                return value == CamerasRadius.Medium ? (string)"white_rounded_middle" : (string)"green_rounded_middle";
+                return value == CamerasRadius.Medium ? "white_rounded_middle" : "green_rounded_middle";
             }
 
-            return value == CamerasRadius.Large ? (string)"white_rounded_right" : (string)"green_rounded_right";
+            return value == CamerasRadius.Large ? "white_rounded_right" : "green_rounded_right";
         }
     }
 

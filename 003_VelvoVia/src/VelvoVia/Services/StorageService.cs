@@ -25,8 +25,7 @@ namespace VelvoVia
 
             if (!string.IsNullOrEmpty(folderName))
             {
-                IFolder subfolder = await appFolder.CreateFolderAsync(folderName, CreationCollisionOption.OpenIfExists);
-                return subfolder;
+                return await appFolder.CreateFolderAsync(folderName, CreationCollisionOption.OpenIfExists);
             }
             
             return appFolder;

@@ -436,7 +436,7 @@ namespace VelvoVia
 
         public async Task DeleteRouteAsync(UserRoute route)
         {
-            var deleteResult = await restApi.DeleteRoute(route.Id);
+            await restApi.DeleteRoute(route.Id);
 
             Profile.Routes.Remove(route);
             await SaveUserRoutesAsync();
@@ -446,7 +446,7 @@ namespace VelvoVia
 
         public async Task ChangeRouteAsync(UserRoute route)
         {
-            var deleteResult = await restApi.UpdateRoute(new NewRouteDto(route));
+            await restApi.UpdateRoute(new NewRouteDto(route));
 
             await SaveUserRoutesAsync();
 
@@ -464,8 +464,7 @@ namespace VelvoVia
 			{
 				UserProfile profile = Profile;
 
-				var loadedProfile = await storageService.LoadObjectAsync<List<UserRoute>>(UserPreferencesFilename);
-				profile.Routes = loadedProfile;
+				profile.Routes = await storageService.LoadObjectAsync<List<UserRoute>>(UserPreferencesFilename);
 
 				if (Profile.Routes == null)
 				{

@@ -358,8 +358,7 @@ namespace VelvoVia.ViewModel
 
         void RecordedTrackUpdate(RecordedTrackChangedMessage msg)
         {
-            var trackRecorder = Mvx.Resolve<TrackRecorder>();
-            CurrentTrack = trackRecorder.IsRecording ? msg.Track : null;
+            CurrentTrack = TrackRecorder.IsRecording ? msg.Track : null;
             if (TrackChanged != null)
                 TrackChanged(this, EventArgs.Empty);            
         }

@@ -22,10 +22,9 @@ namespace VelvoVia.ViewModel
 
 		protected void CloseWithResult(ViewNavigationParams resultValues)
         {
-			var subViewid = this.subViewId; 
             IMvxMessenger messenger;
             Mvx.TryResolve(out messenger);
-			messenger.Publish(new ScreenResultMessage(this, subViewid, resultValues));
+			messenger.Publish(new ScreenResultMessage(this, this.subViewId, resultValues));
             this.Close(this);
         }
     }

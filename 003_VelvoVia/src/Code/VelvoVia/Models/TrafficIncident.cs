@@ -33,7 +33,7 @@ namespace VelvoVia
             // API enums are 1-based
             this.Type = (TrafficIncidentType)(dto.Type-1);
 
-            this.Location = new Coordinate((double)dto.Location.CoordinateList[1], (double)dto.Location.CoordinateList[0]);
+            this.Location = new Coordinate(dto.Location.CoordinateList[1], dto.Location.CoordinateList[0]);
             this.Description = dto.Description;
 
             this.Score = dto.Score;
@@ -45,7 +45,7 @@ namespace VelvoVia
 		public TrafficIncident(CameraDto dto)
 		{
 			this.Type = TrafficIncidentType.Camera;
-			this.Location = new Coordinate ((double)dto.Location.CoordinateList [1], (double)dto.Location.CoordinateList [0]);
+			this.Location = new Coordinate (dto.Location.CoordinateList [1], dto.Location.CoordinateList [0]);
 			this.HeadingDirection = dto.HeadingDirection;
 			this.HeadingDirectionString = dto.HeadingDirectionString;
 			this.RefreshInterval = dto.RefreshInterval;
@@ -63,7 +63,7 @@ namespace VelvoVia
         public TrafficIncident(ParkingLotDto dto)
         {
             this.Type = TrafficIncidentType.ParkingLot;
-            this.Location = new Coordinate((double)dto.Location.CoordinateList[1], (double)dto.Location.CoordinateList[0]);
+            this.Location = new Coordinate(dto.Location.CoordinateList[1], dto.Location.CoordinateList[0]);
             this.Description = dto.Area + "\n" + dto.Development;
             this.Disclaimer = Convert.ToString(dto.Lots);
 

@@ -66,7 +66,7 @@ namespace VelvoVia.ViewModel
 			MenuItems = menuItems; 
 			foreach (IFlyoutMenuItem item in menuItems) 
 			{
-				Mvx.Resolve<VelvoVia.IPresentationModeController> ().RegisterAsSideMenuItem ((item as IFlyoutMenuItem).PageType);
+				Mvx.Resolve<VelvoVia.IPresentationModeController> ().RegisterAsSideMenuItem (item.PageType);
 			}
 			Mvx.Resolve<VelvoVia.IPresentationModeController> ().RegisterAsSideMenuItem (typeof(LoginViewModel));
 			Mvx.Resolve<VelvoVia.IPresentationModeController> ().SetSideMenuType (typeof(SideMenu));

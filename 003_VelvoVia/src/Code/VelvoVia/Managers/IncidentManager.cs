@@ -1,6 +1,7 @@
 using System;
 using System.Collections.Generic;
 using System.Linq;
+using System.Net;
 using System.Runtime.CompilerServices;
 using System.Threading.Tasks;
 
@@ -196,7 +197,7 @@ namespace VelvoVia
 
                 if (result != null)
                 {
-                    lastUpdateFailed = (result.Item2 == 202);
+                    lastUpdateFailed = (result.Item2 == (int)HttpStatusCode.Accepted);
 
                     List<TrafficIncident> updatedList = result.Item1;
 

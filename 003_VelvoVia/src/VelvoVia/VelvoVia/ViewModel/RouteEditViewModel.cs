@@ -71,7 +71,7 @@ namespace VelvoVia.ViewModel
                 {
                     TimeSpan newFromTime = newToTime.Subtract(new TimeSpan(1, 0, 0));
                     if (newFromTime.TotalSeconds < 0)
-                        newFromTime = new TimeSpan(0, 0, 0);
+                        newFromTime = TimeSpan.Zero;
                     this.fromTime = newFromTime;
                     RaisePropertyChanged(() => FromTime);
                 }

@@ -26,7 +26,7 @@ namespace VelvoVia.Api
 			Friday = route.DaysOfWeek.Contains (DayOfWeek.Friday);
 			Saturday = route.DaysOfWeek.Contains (DayOfWeek.Saturday);
 			Sunday = route.DaysOfWeek.Contains (DayOfWeek.Sunday);
-			Status = 2;
+			Status = (int)RecordingStatus.RecordingFinished;
 		}
 
 		[JsonProperty ("id")]

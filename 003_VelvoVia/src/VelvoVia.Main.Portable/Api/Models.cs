@@ -1,6 +1,5 @@
 using MvvmCross.Platform.Converters;
 using MvvmCross.Platform.UI;
-using MvvmCross.Platform.UI;
 using Newtonsoft.Json;
 using System;
 using System.Collections.Generic;

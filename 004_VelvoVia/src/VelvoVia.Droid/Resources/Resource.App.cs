@@ -238,7 +238,7 @@ namespace VelvoVia.Droid
 			public const int vote_yes = 2131034118;
 		}
 
-		// the arrays that Resource.2.Designer.cs fills
+		// the arrays that Resource.Styleable.cs fills
 		public partial class Styleable
 		{
 			public static int[] ActionBar, ActionBarLayout, ActionMenuItemView, ActionMode, ActivityChooserView, AdsAttrs, AlertDialog, AppBarLayout, AppBarLayout_LayoutParams, AppCompatImageView, AppCompatTextView, AppCompatTheme, BottomSheetBehavior_Params, ButtonBarLayout, CollapsingAppBarLayout_LayoutParams, CollapsingToolbarLayout, CompoundButton, CoordinatorLayout, CoordinatorLayout_LayoutParams, DesignTheme, DrawerArrowToggle, FloatingActionButton, ForegroundLinearLayout, LinearLayoutCompat, LinearLayoutCompat_Layout, ListPopupWindow, LoadingImageView, MapAttrs, MediaRouteButton, MenuGroup, MenuItem, MenuView, MvxBinding, MvxControl, MvxExpandableListView, MvxImageView, MvxListView, MvxRecyclerView, NavigationView, PopupWindow, PopupWindowBackgroundState, RecyclerView, ScrimInsetsFrameLayout, ScrollingViewBehavior_Params, SearchView, SnackbarLayout, Spinner, SwitchCompat, TabItem, TabLayout, TextAppearance, TextInputLayout, Toolbar, View, ViewBackgroundHelper, ViewStubCompat, com_facebook_like_view, com_facebook_login_view, com_facebook_profile_picture_view;

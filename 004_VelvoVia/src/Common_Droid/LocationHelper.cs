@@ -43,12 +43,12 @@ namespace Common.Droid
 
         public static LatLngBounds GetBoundingBox(IEnumerable<Coordinate> points)
         {
-            var b = new LatLngBounds.Builder();
-            foreach (var items in points)
+            var builder = new LatLngBounds.Builder();
+            foreach (var point in points)
             {
-                b.Include(new LatLng(items.Latitude, items.Longitude));
+                builder.Include(new LatLng(point.Latitude, point.Longitude));
             }
-            return b.Build();
+            return builder.Build();
         }
     }
 }

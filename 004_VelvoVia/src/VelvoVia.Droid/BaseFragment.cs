@@ -16,9 +16,9 @@ namespace VelvoVia.Droid
     {
         public readonly int LayoutID;
 
-        public BaseFragment(int lid)
+        public BaseFragment(int layoutId)
         {
-            LayoutID = lid;
+            LayoutID = layoutId;
 			RetainInstance = true;
         }
 

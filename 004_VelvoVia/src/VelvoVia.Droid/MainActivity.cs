@@ -104,20 +104,20 @@ namespace VelvoVia.Droid
 
 		private void HandleUncaughtException(object sender, UnhandledExceptionEventArgs e)
 		{
-			var t = new Dictionary<string, string>();
+			var hit = new Dictionary<string, string>();
 
-			var ft = new Android.Gms.Analytics.HitBuilders.ExceptionBuilder()
+			var builtHit = new Android.Gms.Analytics.HitBuilders.ExceptionBuilder()
 													.SetDescription(e.ExceptionObject.ToString())
 													.SetFatal(e.IsTerminating)
 													.Build();
 
-			foreach (var key in ft.Keys)
+			foreach (var key in builtHit.Keys)
 			{
-				t.Add(key.ToString(), ft[key].ToString());
+				hit.Add(key.ToString(), builtHit[key].ToString());
 			}
 
 			if (tracker != null)
-				tracker.Send(t);
+				tracker.Send(hit);
 		}
 
 		public void OpenSideMenu()
@@ -205,19 +205,19 @@ namespace VelvoVia.Droid
 		{
 			base.OnResume();
 
-			var t = new Dictionary<string, string>();
+			var hit = new Dictionary<string, string>();
 
 
-			var ft = new Android.Gms.Analytics.HitBuilders.EventBuilder()
+			var builtHit = new Android.Gms.Analytics.HitBuilders.EventBuilder()
 														.SetLabel("App started")
 														.Build();
 
-			foreach (var key in ft.Keys)
+			foreach (var key in builtHit.Keys)
 			{
-				t.Add(key.ToString(), ft[key].ToString());
+				hit.Add(key.ToString(), builtHit[key].ToString());
 			}
 
-			tracker.Send(t);
+			tracker.Send(hit);
 
 			Xamarin.Facebook.AppEvents.AppEventsLogger.ActivateApp(this.ApplicationContext,
 			                                                                           "YOUR_FACEBOOK_APP_ID");

@@ -43,8 +43,8 @@ namespace VelvoVia.Droid
 		public AppWarning GetAppWarnings()
 		{
 			// currently only checks for network availability and whether the GPS is enabled
-			var isGpsEnabled = Android.App.Application.Context.GetSystemService(Context.LocationService) as Android.Locations.LocationManager;
-			if (!isGpsEnabled.IsProviderEnabled(Android.Locations.LocationManager.GpsProvider))
+			var locationManager = Android.App.Application.Context.GetSystemService(Context.LocationService) as Android.Locations.LocationManager;
+			if (!locationManager.IsProviderEnabled(Android.Locations.LocationManager.GpsProvider))
 			{
 				return AppWarning.GpsNotAvailable;
 			}

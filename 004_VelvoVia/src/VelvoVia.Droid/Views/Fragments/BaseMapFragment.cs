@@ -111,9 +111,9 @@ namespace VelvoVia.Droid
 			return view;
 		}
 
-		public override void OnActivityCreated(Bundle p0)
+		public override void OnActivityCreated(Bundle savedInstanceState)
 		{
-			base.OnActivityCreated(p0);
+			base.OnActivityCreated(savedInstanceState);
 
 			MapsInitializer.Initialize(this.Activity);
 		}

@@ -46,8 +46,8 @@ namespace VelvoVia.Droid
 
 			this.myMap.TrafficEnabled = true;
 
-            int srollingPanelDimensions = base.Resources.GetDimensionPixelSize(Resource.Dimension.mainScrollingPanelHeight);
-            myMap.SetPadding(0, 0, 0, srollingPanelDimensions);
+            int scrollingPanelHeight = base.Resources.GetDimensionPixelSize(Resource.Dimension.mainScrollingPanelHeight);
+            myMap.SetPadding(0, 0, 0, scrollingPanelHeight);
 
             if (this.ViewModel != null)
 			{
@@ -60,8 +60,8 @@ namespace VelvoVia.Droid
 				this.ViewModel.TrackChanged -= this.RouteChangedHandler;
 				this.ViewModel.TrackChanged += this.RouteChangedHandler;
 
-				this.ViewModel.PropertyChanged -= this.ViewmodelPropertyChangedHandler;
-				this.ViewModel.PropertyChanged += this.ViewmodelPropertyChangedHandler;
+				this.ViewModel.PropertyChanged -= this.ViewModelPropertyChangedHandler;
+				this.ViewModel.PropertyChanged += this.ViewModelPropertyChangedHandler;
 
 				this.myMap.CameraChange -= this.CameraChangedHandler;
 				this.myMap.CameraChange += this.CameraChangedHandler;
@@ -79,7 +79,7 @@ namespace VelvoVia.Droid
 			}
 		}
 
-		private void ViewmodelPropertyChangedHandler(object sender, System.ComponentModel.PropertyChangedEventArgs e)
+		private void ViewModelPropertyChangedHandler(object sender, System.ComponentModel.PropertyChangedEventArgs e)
 		{
 			if (e.PropertyName == ViewModel.GetPropertyNameFromExpression(() => ViewModel.LayersVisibility) 
 				|| e.PropertyName == ViewModel.GetPropertyNameFromExpression(() => ViewModel.LastSelectedIncident)) 
@@ -94,7 +94,7 @@ namespace VelvoVia.Droid
 
 			if (e.PropertyName == ViewModel.GetPropertyNameFromExpression(() => ViewModel.LayersVisibility)) 
 			{
-                SetCameraHandlerPausedTrueIfLayerVisible();
+                PauseCameraHandlerUnlessImageVisible();
 			}
 
             if (e.PropertyName == ViewModel.GetPropertyNameFromExpression(() => ViewModel.LastSelectedIncident) 
@@ -105,7 +105,7 @@ namespace VelvoVia.Droid
 			}
 		}
 
-        private void SetCameraHandlerPausedTrueIfLayerVisible()
+        private void PauseCameraHandlerUnlessImageVisible()
         {
             if (this.ViewModel.LayersVisibility.CameraImageVisible)
             {
@@ -285,7 +285,7 @@ namespace VelvoVia.Droid
 			this.ViewModel.LocationChanged -= this.LocationChangedHandler;
 			this.ViewModel.Incidents.CollectionChanged -= this.EventsChangedHandler;
 			this.ViewModel.TrackChanged -= this.RouteChangedHandler;
-			this.ViewModel.PropertyChanged -= this.ViewmodelPropertyChangedHandler;
+			this.ViewModel.PropertyChanged -= this.ViewModelPropertyChangedHandler;
 		}
 
 		public override void OnResume()
@@ -296,14 +296,14 @@ namespace VelvoVia.Droid
             App.CheckWarnings(this);
 			App.SynchronizeCountry (this);
 
-			SetCameraHandlerPausedTrueIfLayerVisible();
+			PauseCameraHandlerUnlessImageVisible();
         }
 
-        private void SetIncidentReportImageSize(int imgId, int wh)
+        private void SetIncidentReportImageSize(int imgId, int size)
         {
             View imgView = (View)View.FindViewById<ImageView>(imgId);
-            (imgView.LayoutParameters as ViewGroup.MarginLayoutParams).Width = wh;
-            (imgView.LayoutParameters as ViewGroup.MarginLayoutParams).Height = wh;
+            (imgView.LayoutParameters as ViewGroup.MarginLayoutParams).Width = size;
+            (imgView.LayoutParameters as ViewGroup.MarginLayoutParams).Height = size;
         }
 
 		public override View OnCreateView(LayoutInflater inflater, ViewGroup container, Bundle savedInstanceState)

@@ -20,10 +20,10 @@ namespace VelvoVia.Droid
         public SmartCollection<TrafficIncident> Collection { get; } = new SmartCollection<TrafficIncident>();
         private Dictionary<View, CameraImageViewHandler> cameraHandlers = new Dictionary<View, CameraImageViewHandler>();
 
-        public CamerasResultListImageAdapter(Context c, SmartCollection<TrafficIncident> vms)
+        public CamerasResultListImageAdapter(Context context, SmartCollection<TrafficIncident> cameras)
         {
-            this.context = c;
-            this.Collection = vms;
+            this.context = context;
+            this.Collection = cameras;
 
         }
 

@@ -34,17 +34,17 @@ namespace VelvoVia.Droid
 		{
 			base.OnMapReady (map);
 			var incident = ViewModel.CurrentCamera;
-			var Latlng=incident.Location;
-			var camUpdate=CameraUpdateFactory.NewCameraPosition(new CameraPosition.Builder ().Target (LocationHelper.CoordinateToLatLng (Latlng)).Zoom (CommonStyleGuide.MapDefaultZoom).Build ());
+			var location=incident.Location;
+			var camUpdate=CameraUpdateFactory.NewCameraPosition(new CameraPosition.Builder ().Target (LocationHelper.CoordinateToLatLng (location)).Zoom (CommonStyleGuide.MapDefaultZoom).Build ());
 			myMap.MoveCamera (camUpdate);
 			var iconName = String.Format ("{0}_small", TrafficIncidentHelper.TypeIconDictionary [TrafficIncidentType.Camera]);
 
 			var iconResId = Resources.GetIdentifier (iconName.ToLower (), "drawable", this.View.Context.ApplicationContext.PackageName);
 
-			var markerOptions = new MarkerOptions ().SetPosition(LocationHelper.CoordinateToLatLng (Latlng)).Anchor(0.5f, 0.5f).InvokeIcon (BitmapDescriptorFactory.FromResource (iconResId));
+			var markerOptions = new MarkerOptions ().SetPosition(LocationHelper.CoordinateToLatLng (location)).Anchor(0.5f, 0.5f).InvokeIcon (BitmapDescriptorFactory.FromResource (iconResId));
 			cameraMarker = myMap.AddMarker(markerOptions); 
 
-			var arrowMarkerOption=new MarkerOptions().SetPosition(LocationHelper.CoordinateToLatLng (Latlng)).Anchor(0.5f, 0.5f).InvokeRotation(incident.HeadingDirection-90).InvokeIcon(BitmapDescriptorFactory.FromResource(Resource.Drawable.camera_arrow));
+			var arrowMarkerOption=new MarkerOptions().SetPosition(LocationHelper.CoordinateToLatLng (location)).Anchor(0.5f, 0.5f).InvokeRotation(incident.HeadingDirection-90).InvokeIcon(BitmapDescriptorFactory.FromResource(Resource.Drawable.camera_arrow));
 			cameraArrowMarker=myMap.AddMarker(arrowMarkerOption);
 
 		}

@@ -17,25 +17,25 @@ namespace VelvoVia.Droid
 	{
 		readonly ImageView imageView;
 		readonly ProgressBar progress;
-		readonly Context cnt;
+		readonly Context context;
 
 		MvxSubscriptionToken token;
 		string imageUrl;
 		bool paused = false, updating = false;
 
 
-		public CameraImageViewHandler (View parentView, string url, int rinterval)
+		public CameraImageViewHandler (View parentView, string url, int refreshInterval)
 		{
 			imageView=parentView.FindViewById<ImageView>(Resource.Id.CameraImageView);
 			progress=parentView.FindViewById<ProgressBar>(Resource.Id.CameraImageProgress);
 			imageUrl = url;
-			cnt = parentView.Context;
+			context = parentView.Context;
 			UpdateCamPic ().Forget();
 			var messenger = Mvx.Resolve<IMvxMessenger> ();
 			token = messenger.SubscribeOnMainThread<RefreshMvxMessage>(HandleRefreshMessage);
 		}
 
-		public void SetCamera(string url, int rinterval)
+		public void SetCamera(string url, int refreshInterval)
 		{
 			imageUrl = url;
 			UpdateCamPic ().Forget ();
@@ -75,12 +75,12 @@ namespace VelvoVia.Droid
 		{
 			if (!updating && !Paused && !String.IsNullOrEmpty (imageUrl)) {
 				updating = true;
-				await SetCamPic (cnt, progress, imageView, imageUrl, -1, -1);
+				await SetCamPic (context, progress, imageView, imageUrl, -1, -1);
 				updating = false;
 			}
 		}
 
-		public static async Task<bool> SetCamPic(Context cnt, ProgressBar progress, ImageView imageView,string imageUrl, int width, int height)
+		public static async Task<bool> SetCamPic(Context context, ProgressBar progress, ImageView imageView,string imageUrl, int width, int height)
 		{
 			try {
 				progress.Visibility = Android.Views.ViewStates.Visible;
@@ -92,7 +92,7 @@ namespace VelvoVia.Droid
 					return false;
 				}
 				int imgHeight = img.Height;
-				int imgWith = img.Width;
+				int imgWidth = img.Width;
 				if (width == -1)
 				{
 					width=(imageView.Parent as View).Width;
@@ -103,12 +103,12 @@ namespace VelvoVia.Droid
 					imgHeight = (int)(img.Height / scale);
 				} else {
 					imgHeight = (int)(img.Height / scale);
-					imgWith = measuredWidth;
+					imgWidth = measuredWidth;
 					var targetHeight = height;
 					if (height == -1) {
 						int measuredHeight = 1000;
 						try {
-							var windowManager = cnt.GetSystemService (Context.WindowService).JavaCast<Android.Views.IWindowManager>();
+							var windowManager = context.GetSystemService (Context.WindowService).JavaCast<Android.Views.IWindowManager>();
 							var display = windowManager.DefaultDisplay;
 							var metrics = new Point ();
 							display.GetSize (metrics);
@@ -118,18 +118,18 @@ namespace VelvoVia.Droid
 						}
 						targetHeight = (int)(measuredHeight/2f);
 					}
-					img = Bitmap.CreateScaledBitmap(img, imgWith, imgHeight, true);
+					img = Bitmap.CreateScaledBitmap(img, imgWidth, imgHeight, true);
 					if (imgHeight > targetHeight) {
 						var diff = img.Height - targetHeight;
 						imgHeight-=diff;
-						img = Bitmap.CreateBitmap (img, 0, diff/2, imgWith, imgHeight);
+						img = Bitmap.CreateBitmap (img, 0, diff/2, imgWidth, imgHeight);
 					}
 				}
 					
 				imageView.SetImageBitmap (img);
-				var linearLayoutParams = new Android.Widget.FrameLayout.LayoutParams (Android.Widget.LinearLayout.LayoutParams.MatchParent, imgHeight);
-				linearLayoutParams.Gravity = GravityFlags.Top;
-				imageView.LayoutParameters=linearLayoutParams;
+				var layoutParams = new Android.Widget.FrameLayout.LayoutParams (Android.Widget.LinearLayout.LayoutParams.MatchParent, imgHeight);
+				layoutParams.Gravity = GravityFlags.Top;
+				imageView.LayoutParameters=layoutParams;
 				imageView.Visibility = Android.Views.ViewStates.Visible;
 				progress.Visibility = Android.Views.ViewStates.Invisible;
 			}

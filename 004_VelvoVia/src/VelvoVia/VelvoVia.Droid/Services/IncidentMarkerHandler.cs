@@ -19,11 +19,11 @@ namespace VelvoVia.Droid
 		Context context;
 		System.Collections.Generic.Dictionary<string, Marker> markerDictionary = new System.Collections.Generic.Dictionary<string, Marker>();
 		System.Collections.Generic.Dictionary<string, Marker> markerArrowDictionary = new System.Collections.Generic.Dictionary<string, Marker>();
-		public IncidentMarkerHandler (GoogleMap map, Resources rsc, Context cnt)
+		public IncidentMarkerHandler (GoogleMap map, Resources resources, Context context)
 		{			
 			myMap = map;
-			resources = rsc;
-			context = cnt;
+			this.resources = resources;
+			this.context = context;
 		}
 		
 

@@ -13,12 +13,12 @@ namespace VelvoVia.Droid
 	public class DrawableBackgroundCustomBinding:MvxAndroidTargetBinding
 	{
 		TextView _textView;
-		bool simple;
+		bool asBackground;
 		
-		public DrawableBackgroundCustomBinding (TextView textView, bool simple):base(textView)
+		public DrawableBackgroundCustomBinding (TextView textView, bool asBackground):base(textView)
 		{
 			_textView=textView;
-			this.simple = simple;
+			this.asBackground = asBackground;
 		}
 		
 		protected override void SetValueImpl (object target, object value)
@@ -32,7 +32,7 @@ namespace VelvoVia.Droid
 		{
 			Drawable drawable = null;
 			string imageName = (string)value;
-			if(simple)
+			if(asBackground)
 			{
 				if (!string.IsNullOrEmpty (imageName)) {       
 

@@ -26,9 +26,7 @@ namespace VelvoVia.Droid
         {
             base.OnCreateView(inflater, container, savedInstanceState);
 
-			var view = this.BindingInflate(LayoutID, null);
-
-			return view;
+			return this.BindingInflate(LayoutID, null);
         }
 
 		public override void OnViewCreated(View view, Android.OS.Bundle savedInstanceState)

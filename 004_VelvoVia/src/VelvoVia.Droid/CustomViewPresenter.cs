@@ -36,7 +36,7 @@ namespace VelvoVia.Droid
 
 				if(onBoardingActivity != null)
 				{
-					((Activity)onBoardingActivity)?.Finish();
+					onBoardingActivity?.Finish();
 				}
 			}
 			else

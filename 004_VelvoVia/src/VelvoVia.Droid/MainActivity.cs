@@ -134,9 +134,7 @@ namespace VelvoVia.Droid
 				var key = request.ViewModelType.ToString();
 				var fragmentType = SideMenuDroid.ViewModelTypeToFragment[request.ViewModelType];
 
-				MvxFragment fragment = null;
-
-				fragment = SupportFragmentManager.FindFragmentByTag(key) as MvxFragment;
+				MvxFragment fragment = SupportFragmentManager.FindFragmentByTag(key) as MvxFragment;
 
 				if (fragment == null)
 				{

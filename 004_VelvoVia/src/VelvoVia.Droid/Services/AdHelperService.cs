@@ -66,8 +66,7 @@ namespace VelvoVia.Droid
                     return false;
                 }
 
-                var r = new AdRequest.Builder();
-                av.LoadAd(r.Build());
+                av.LoadAd(new AdRequest.Builder().Build());
 
                 return true;
             }
@@ -85,13 +84,11 @@ namespace VelvoVia.Droid
             LinearLayout ll = view.FindViewById<LinearLayout>(linearlayoutID);
             if (ll != null)
             {
-                AdView av = null;
-                av = new AdView(appContext);
+                AdView av = new AdView(appContext);
                 av.AdSize = AdSize.SmartBanner;
                 av.AdUnitId = AdMobID;
 
-                var r = new AdRequest.Builder();
-                av.LoadAd(r.Build());
+                av.LoadAd(new AdRequest.Builder().Build());
 
                 LinearLayout.LayoutParams linearlayoutparam = new LinearLayout.LayoutParams(-1, -2);
                 av.LayoutParameters = linearlayoutparam;

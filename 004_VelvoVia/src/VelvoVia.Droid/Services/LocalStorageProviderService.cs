@@ -27,8 +27,7 @@ namespace VelvoVia.Droid
                 }
                 else
                 {
-                    var myDocuments = System.Environment.GetFolderPath(System.Environment.SpecialFolder.Personal);
-                    return myDocuments;
+                    return System.Environment.GetFolderPath(System.Environment.SpecialFolder.Personal);
                 }
             }
         }

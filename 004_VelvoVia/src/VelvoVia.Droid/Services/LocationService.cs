@@ -194,9 +194,7 @@ namespace VelvoVia.Droid
 			var request = lastLocationRequest = lastLocationRequest ?? new TaskCompletionSource<Location>();
 			ConnectIfNecessary();
 
-			var location = await request.Task;
-
-			return location;
+			return await request.Task;
 		}
 
 		public void StartLocationUpdates()

@@ -301,7 +301,7 @@ namespace VelvoVia.Droid
 
         private void SetIncidentReportImageSize(int imgId, int size)
         {
-            View imgView = (View)View.FindViewById<ImageView>(imgId);
+            View imgView = View.FindViewById<ImageView>(imgId);
             (imgView.LayoutParameters as ViewGroup.MarginLayoutParams).Width = size;
             (imgView.LayoutParameters as ViewGroup.MarginLayoutParams).Height = size;
         }

@@ -19,7 +19,7 @@ namespace VelvoVia.Droid
             base.OnCreate(bundle);
             SetContentView(Resource.Layout.CamerasResultPage);
             var list = FindViewById<ListView>(Resource.Id.resultCamerasList);
-            list.Adapter = new CamerasResultListImageAdapter(this, ((CamerasResultViewModel)this.ViewModel).Cameras);
+            list.Adapter = new CamerasResultListImageAdapter(this, this.ViewModel.Cameras);
             
         }
 

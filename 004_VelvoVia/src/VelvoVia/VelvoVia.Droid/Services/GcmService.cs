@@ -71,7 +71,7 @@ namespace VelvoVia.Droid
                 return null;
             }
 
-            var flags = preferences.GetInt(notificationFlagProperty, (int) 0);
+            var flags = preferences.GetInt(notificationFlagProperty, 0);
             currentStoredFlags = (PushNotificationFlags)flags;
             return registrationId;
         }
@@ -104,8 +104,7 @@ namespace VelvoVia.Droid
         {
             try
             {
-                string newRegistrationId = "";
-                newRegistrationId = await Task.Run(() => gcm.Register(senderId));
+                string newRegistrationId = await Task.Run(() => gcm.Register(senderId));
                 var registered = !String.IsNullOrEmpty(newRegistrationId);
                 if (registered)
                 {

@@ -1104,6 +1104,8 @@ namespace Android.OS
 	public enum BuildVersionCodes
 	{
 		Honeycomb = 11,
+		JellyBean = 16,
+		Lollipop = 21,
 		M = 23
 	}
 
@@ -1117,7 +1119,9 @@ namespace Android.OS
 
 	public static class Environment
 	{
-		public static string ExternalStorageState => "mounted";
+		public const string MediaMounted = "mounted";
+
+		public static string ExternalStorageState => MediaMounted;
 
 		/// <summary>Device.Folder/sdcard (the documents: GPX tracks, camera images).</summary>
 		public static Java.IO.File ExternalStorageDirectory

@@ -27,7 +27,7 @@ namespace VelvoVia.Droid
 
 		protected override void OnActivityResult(int requestCode, Result resultCode, Intent data)
 		{
-			if(requestCode == 1001)
+			if(requestCode == GoogleMapErrorHandler.RequestResolveError)
 			{
 				var errorHandler = Mvx.Resolve<GoogleMapErrorHandler>();
 				errorHandler.OnErrorResolved(resultCode);

@@ -90,7 +90,7 @@ namespace VelvoVia.Droid
 
                 av.LoadAd(new AdRequest.Builder().Build());
 
-                LinearLayout.LayoutParams linearlayoutparam = new LinearLayout.LayoutParams(-1, -2);
+                LinearLayout.LayoutParams linearlayoutparam = new LinearLayout.LayoutParams(LinearLayout.LayoutParams.MatchParent, LinearLayout.LayoutParams.WrapContent);
                 av.LayoutParameters = linearlayoutparam;
 
                 if (av != null)

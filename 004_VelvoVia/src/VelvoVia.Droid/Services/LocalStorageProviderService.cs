@@ -21,7 +21,7 @@ namespace VelvoVia.Droid
         {
             get
             {
-                if (Android.OS.Environment.ExternalStorageState == "mounted")
+                if (Android.OS.Environment.ExternalStorageState == Android.OS.Environment.MediaMounted)
                 {
                     return Android.OS.Environment.ExternalStorageDirectory.Path;
                 }

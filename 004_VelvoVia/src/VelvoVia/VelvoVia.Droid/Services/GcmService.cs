@@ -171,7 +171,7 @@ namespace VelvoVia.Droid
 
         Notification.Builder GetNotificationBuilder(Bundle bundle)
         {
-            if ((int)Android.OS.Build.VERSION.SdkInt >= 21)
+            if (Android.OS.Build.VERSION.SdkInt >= BuildVersionCodes.Lollipop)
             {
                 var builder = new Notification.Builder(Android.App.Application.Context)
                     .SetContentIntent(GetExecutableIntent(bundle, "button_clicked_0"))
@@ -224,7 +224,7 @@ namespace VelvoVia.Droid
 
         static bool StyleSupported
         {
-            get { return ((int)Android.OS.Build.VERSION.SdkInt > 15); }
+            get { return (Android.OS.Build.VERSION.SdkInt >= BuildVersionCodes.JellyBean); }
         }
 
         static void ResetInbox()
